@@ -1,0 +1,2651 @@
+using System;
+using System.Runtime;
+using System.Runtime.CompilerServices;
+using System.Runtime.ConstrainedExecution;
+using System.Runtime.InteropServices;
+using System.Security;
+using System.Diagnostics;
+using b;
+using garnet;
+using Garnet.BusinessEntity.Common;
+
+
+internal unsafe partial class Module1
+{
+	[FixedAddressValueType]
+	internal static int ej;
+
+	[FixedAddressValueType]
+	internal static Progress.State em;
+
+	[FixedAddressValueType]
+	internal static bool eo;
+
+	[FixedAddressValueType]
+	internal static Progress.State er;
+
+	[FixedAddressValueType]
+	internal static int et;
+
+	[FixedAddressValueType]
+	internal static Progress.State ew;
+
+	[FixedAddressValueType]
+	internal static Progress.State ez;
+
+	[FixedAddressValueType]
+	internal static uint __exit_list_size_app_domain;
+
+	[FixedAddressValueType]
+	internal static unsafe delegate*<void>* __onexitbegin_app_domain;
+
+	[FixedAddressValueType]
+	internal static unsafe delegate*<void>* __onexitend_app_domain;
+
+	[FixedAddressValueType]
+	internal static unsafe void* fo;
+
+	[FixedAddressValueType]
+	internal static int fp;
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("MSVCR80.dll", CallingConvention = CallingConvention.Cdecl)]
+	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+	public unsafe static extern void* _encode_pointer(void* p0);
+
+	[DllImport("MSVCR80.dll", CallingConvention = CallingConvention.Cdecl)]
+	[SuppressUnmanagedCodeSecurity]
+	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+	public unsafe static extern void* _decode_pointer(void* p0);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("MSVCR80.dll", CallingConvention = CallingConvention.Cdecl)]
+	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+	public unsafe static extern void* _encoded_null();
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern void vy(void* p0);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern void vz(std.exception* p0);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern std.exception* wa(std.exception* p0, std.exception* p1);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[SuppressUnmanagedCodeSecurity]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern void wb(std.f* p0);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[SuppressUnmanagedCodeSecurity]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern sbyte* wc(std.f* p0);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[SuppressUnmanagedCodeSecurity]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern std.f* wd(std.f* p0, std.f* p1);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[SuppressUnmanagedCodeSecurity]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern void delete(void* p0);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern std.g* we(std.g* p0, std.g* p1);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern std.g* wf(std.g* p0, std.g* p1);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[SuppressUnmanagedCodeSecurity]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern std.g* wf(std.g* p0);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern void wg(std.g* p0);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[SuppressUnmanagedCodeSecurity]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern void* @new(uint p0);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe static extern int memmove_s(void* p0, uint p1, void* p2, uint p3);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[SuppressUnmanagedCodeSecurity]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern std.exception* wa(std.exception* p0, sbyte** p1);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern std.f* wd(std.f* p0, sbyte* p1);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern std.exception* wa(std.exception* p0);
+
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe static extern void _CxxThrowException(void* p0, _s__ThrowInfo* p1);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern void wh(CException* p0);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[SuppressUnmanagedCodeSecurity]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern void __CxxUnregisterExceptionObject(void* p0, int p1);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern int __CxxQueryExceptionSize();
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe static extern int __CxxDetectRethrow(void* p0);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern int __CxxRegisterExceptionObject(void* p0, void* p1);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern std.g* wf(std.g* p0, char* p1);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[SuppressUnmanagedCodeSecurity]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern IOHRESULT iolffRegisterLoadFileFilter(tagIOU_LOADFILEFILTER* p0);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe static extern AFX_MODULE_STATE* AfxGetModuleState();
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[SuppressUnmanagedCodeSecurity]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern int ioimiSetIoHandler(LPIOIMGINFO__* p0, LPIOHANDLER__* p1);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[SuppressUnmanagedCodeSecurity]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern IOHRESULT iohGetLastError(LPIOHANDLER__* p0);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern void wi(CIohSaveLastError* p0);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe static extern CIohSaveLastError* wj(CIohSaveLastError* p0, LPIOHANDLER__* p1, int p2);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern int ioimiSetFileType(LPIOIMGINFO__* p0, uint p1);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern int ioilSetInt(void* p0, uint p1, int p2, tagSTUNIT* p3);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern int ilimgGetDocumentDataFromIFDInfo(void* p0, void* p1, uint p2);
+
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe static extern int ioimiGetImgInfo(LPIOIMGINFO__* p0, uint p1, void** p2, int p3);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern IOHRESULT ioimiGetError(LPIOIMGINFO__* p0);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern int ioimiGetIoHandler(LPIOIMGINFO__* p0, LPIOHANDLER__** p1);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[SuppressUnmanagedCodeSecurity]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern void wk(CIoImiSaveLastError* p0);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern CIoImiSaveLastError* wl(CIoImiSaveLastError* p0, LPIOIMGINFO__* p1, int p2);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern int ioimiSetChannelData(LPIOIMGINFO__* p0, uint p1, void* p2, uint p3);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe static extern int ioilSetRGBQUAD(void* p0, uint p1, tagRGBQUAD p2, tagSTUNIT* p3);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern int ioimiGetChannelData(LPIOIMGINFO__* p0, uint p1, void** p2, uint p3);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[SuppressUnmanagedCodeSecurity]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern void free(void* p0);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern int ioimiSetFramePageMapping(LPIOIMGINFO__* p0, uint* p1, uint p2, uint p3);
+
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	public unsafe static extern void* calloc(uint p0, uint p1);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[SuppressUnmanagedCodeSecurity]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern int ioimiSetPixelInfo(LPIOIMGINFO__* p0, void* p1, uint p2);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[SuppressUnmanagedCodeSecurity]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern int ioimiGetPixelInfo(LPIOIMGINFO__* p0, void** p1, uint p2);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe static extern int ioilSetDouble(void* p0, uint p1, double p2, tagSTUNIT* p3);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[SuppressUnmanagedCodeSecurity]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern int ioilSetUINT(void* p0, uint p1, uint p2, tagSTUNIT* p3);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern int ioimiGetDimensionData(LPIOIMGINFO__* p0, uint p1, void** p2, uint p3);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[SuppressUnmanagedCodeSecurity]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern int ioimiSetDimensionCount(LPIOIMGINFO__* p0, uint p1, uint p2, uint p3);
+
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	public unsafe static extern int ioimiSetError(LPIOIMGINFO__* p0, IOHRESULT p1);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[SuppressUnmanagedCodeSecurity]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern int _wcsicmp(char* p0, char* p1);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe static extern int ioimiGetPageCount(LPIOIMGINFO__* p0, uint* p1);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe static extern void iountSet(tagSTUNIT* p0, uint p1, int p2, int p3);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe static extern int ioimiGetIFDInfo(LPIOIMGINFO__* p0, uint p1, tagIOU_IFDINFO* p2);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[SuppressUnmanagedCodeSecurity]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern int iountSetVoid(tagSTUNIT* p0);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern char* wm(std.g* p0);
+
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe static extern int ioilSetString(void* p0, uint p1, char* p2, tagSTUNIT* p3);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[SuppressUnmanagedCodeSecurity]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern int ioimiGetXmInfo(LPIOIMGINFO__* p0, uint p1, void** p2, int p3);
+
+	[SuppressUnmanagedCodeSecurity]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	public unsafe static extern int iohFreeSection(LPIOHANDLER__* p0, void* p1);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe static extern byte* iohReadBYTESection(LPIOHANDLER__* p0, uint p1, ulong p2);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe static extern uint iotifFindTag(tagTIFTAG64* p0, uint p1, uint p2, tagTIFTAG64* p3);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern int ioimiGetTagList(LPIOIMGINFO__* p0, uint p1, tagTIFTAG64** p2, uint* p3);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern IOHRESULT iohSetLastError(LPIOHANDLER__* p0, IOHRESULT p1, int p2);
+
+	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[SuppressUnmanagedCodeSecurity]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public unsafe static extern int ioappGetProfileInt(char* p0, char* p1, int p2, char* p3, HINSTANCE__* p4);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe static extern void* _getFiberPtrId();
+
+	[DllImport("MSVCR80.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern void _amsg_exit(int p0);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern void __security_init_cookie();
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("kernel32.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public static extern void Sleep(uint p0);
+
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("_b_ioGarnet.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	public static extern void wn(string p0, Exception p1);
+
+	[SuppressUnmanagedCodeSecurity]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[DllImport("_b_ioGarnet.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	public static extern void wn(string p0);
+
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("_b_ioGarnet.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	public static extern void wo();
+
+	[DllImport("_b_ioGarnet.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern void wp(Exception p0, Exception p1);
+
+	[DllImport("_b_ioGarnet.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public static extern void wq(EventHandler p0);
+
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	[DllImport("no_runtime_done_yet", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	public static extern void _cexit();
+
+	[DllImport("MSVCR80.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe static extern int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
+
+	[DllImport("MSVCR80.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+	[MethodImpl(MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe static extern void terminate();
+
+	/// <summary>
+	/// Balance values start at zero and the mode at offset 24 is set to 9999, a value fv returns as
+	/// is.
+	/// </summary>
+	internal unsafe static CBlackBalanceSetting* fs(CBlackBalanceSetting* t)
+	{
+		he((CGACAMBalance*)t);
+		*(int*)((IntPtr)t + 24) = 9999;
+		return t;
+	}
+
+	[SpecialName]
+	internal unsafe static CBlackBalanceSetting* fs(CBlackBalanceSetting* t, CBlackBalanceSetting* rhd)
+	{
+		// The base is zeroed first, so any field that ft does not copy stays zero.
+		he((CGACAMBalance*)t);
+		ft(t, rhd);
+		return t;
+	}
+
+	internal unsafe static CGACAMBalance* fu(CBlackBalanceSetting* t)
+	{
+		return (CGACAMBalance*)t;
+	}
+
+	internal unsafe static EGACAMAdjustMode fv(CBlackBalanceSetting* t)
+	{
+		return *(EGACAMAdjustMode*)((IntPtr)t + 24);
+	}
+
+	/// <summary>
+	/// Copy assignment for a 96-byte channel. The three strings use we so each target string keeps
+	/// its own buffer and no pointers are shared.
+	/// </summary>
+	internal unsafe static CColorChannel* gb(CColorChannel* t, CColorChannel* rhd)
+	{
+		*(int*)t = *(int*)rhd;
+		we((std.g*)((IntPtr)t + 4), (std.g*)((IntPtr)rhd + 4));
+		we((std.g*)((IntPtr)t + 32), (std.g*)((IntPtr)rhd + 32));
+		we((std.g*)((IntPtr)t + 60), (std.g*)((IntPtr)rhd + 60));
+		*(int*)((IntPtr)t + 88) = *(int*)((IntPtr)rhd + 88);
+		*(byte*)((IntPtr)t + 92) = *(byte*)((IntPtr)rhd + 92);
+		*(byte*)((IntPtr)t + 93) = *(byte*)((IntPtr)rhd + 93);
+		return t;
+	}
+
+	internal unsafe static EGAMSFilter gc(CColorChannel* t)
+	{
+		return *(EGAMSFilter*)t;
+	}
+
+	internal unsafe static std.g* gd(CColorChannel* t)
+	{
+		return (std.g*)((IntPtr)t + 4);
+	}
+
+	internal unsafe static std.g* ge(CColorChannel* t)
+	{
+		return (std.g*)((IntPtr)t + 32);
+	}
+
+	internal unsafe static std.g* gf(CColorChannel* t)
+	{
+		return (std.g*)((IntPtr)t + 60);
+	}
+
+	internal unsafe static EColorType gg(CColorChannel* t)
+	{
+		return *(EColorType*)((IntPtr)t + 88);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool gh(CColorChannel* t)
+	{
+		return *(byte*)((IntPtr)t + 92) != 0;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool gi(CColorChannel* t)
+	{
+		return *(byte*)((IntPtr)t + 93) != 0;
+	}
+
+	/// <summary>
+	/// Copy assignment for date and time settings: three flags, two formats, doubles and six
+	/// strings. Offsets must match the native layout.
+	/// </summary>
+	internal unsafe static CDateTimeSettings* gl(CDateTimeSettings* t, CDateTimeSettings* rhd)
+	{
+		*(byte*)t = *(byte*)rhd;
+		*(byte*)((IntPtr)t + 1) = *(byte*)((IntPtr)rhd + 1);
+		*(byte*)((IntPtr)t + 2) = *(byte*)((IntPtr)rhd + 2);
+		*(int*)((IntPtr)t + 4) = *(int*)((IntPtr)rhd + 4);
+		*(int*)((IntPtr)t + 8) = *(int*)((IntPtr)rhd + 8);
+		*((double*)((IntPtr)t + 16)) = *((double*)((IntPtr)rhd + 16));
+		we((std.g*)((IntPtr)t + 24), (std.g*)((IntPtr)rhd + 24));
+		we((std.g*)((IntPtr)t + 52), (std.g*)((IntPtr)rhd + 52));
+		we((std.g*)((IntPtr)t + 80), (std.g*)((IntPtr)rhd + 80));
+		we((std.g*)((IntPtr)t + 108), (std.g*)((IntPtr)rhd + 108));
+		we((std.g*)((IntPtr)t + 136), (std.g*)((IntPtr)rhd + 136));
+		we((std.g*)((IntPtr)t + 164), (std.g*)((IntPtr)rhd + 164));
+		*((double*)((IntPtr)t + 192)) = *((double*)((IntPtr)rhd + 192));
+		*((double*)((IntPtr)t + 200)) = *((double*)((IntPtr)rhd + 200));
+		return t;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool gm(CDateTimeSettings* t)
+	{
+		return *(byte*)t != 0;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool gn(CDateTimeSettings* t)
+	{
+		return *(byte*)((IntPtr)t + 1) != 0;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool go(CDateTimeSettings* t)
+	{
+		return *(byte*)((IntPtr)t + 2) != 0;
+	}
+
+	internal unsafe static EDateFormat gp(CDateTimeSettings* t)
+	{
+		return *(EDateFormat*)((IntPtr)t + 4);
+	}
+
+	internal unsafe static ETimeFormat gq(CDateTimeSettings* t)
+	{
+		return *(ETimeFormat*)((IntPtr)t + 8);
+	}
+
+	internal unsafe static double gr(CDateTimeSettings* t)
+	{
+		return *((double*)((IntPtr)t + 16));
+	}
+
+	internal unsafe static std.g* gs(CDateTimeSettings* t)
+	{
+		return (std.g*)((IntPtr)t + 24);
+	}
+
+	internal unsafe static std.g* gt(CDateTimeSettings* t)
+	{
+		return (std.g*)((IntPtr)t + 52);
+	}
+
+	internal unsafe static std.g* gu(CDateTimeSettings* t)
+	{
+		return (std.g*)((IntPtr)t + 80);
+	}
+
+	internal unsafe static std.g* gv(CDateTimeSettings* t)
+	{
+		return (std.g*)((IntPtr)t + 108);
+	}
+
+	internal unsafe static std.g* gw(CDateTimeSettings* t)
+	{
+		return (std.g*)((IntPtr)t + 136);
+	}
+
+	internal unsafe static std.g* gx(CDateTimeSettings* t)
+	{
+		return (std.g*)((IntPtr)t + 164);
+	}
+
+	internal unsafe static double gy(CDateTimeSettings* t)
+	{
+		return *((double*)((IntPtr)t + 192));
+	}
+
+	internal unsafe static double gz(CDateTimeSettings* t)
+	{
+		return *((double*)((IntPtr)t + 200));
+	}
+
+	internal unsafe static CGACAMAESpeed* hb(CGACAMAESpeed* t)
+	{
+		*(int*)t = 0;
+		*(int*)((IntPtr)t + 4) = 0;
+		return t;
+	}
+
+	internal unsafe static CGACAMAESpeed* hb(CGACAMAESpeed* t, uint dwDenominator, uint dwNumerator)
+	{
+		*(int*)t = (int)dwDenominator;
+		*(int*)((IntPtr)t + 4) = (int)dwNumerator;
+		return t;
+	}
+
+	internal unsafe static uint hc(CGACAMAESpeed* t)
+	{
+		return (uint)(*(int*)t);
+	}
+
+	internal unsafe static uint hd(CGACAMAESpeed* t)
+	{
+		return (uint)(*(int*)((IntPtr)t + 4));
+	}
+
+	internal unsafe static CGACAMBalance* he(CGACAMBalance* t)
+	{
+		*((double*)t) = 0.0;
+		*((double*)((IntPtr)t + 8)) = 0.0;
+		*((double*)((IntPtr)t + 16)) = 0.0;
+		return t;
+	}
+
+	internal unsafe static CGACAMBalance* he(CGACAMBalance* t, double dRed, double dGreen, double dBlue)
+	{
+		*((double*)t) = dRed;
+		*((double*)((IntPtr)t + 8)) = dGreen;
+		*((double*)((IntPtr)t + 16)) = dBlue;
+		return t;
+	}
+
+	internal unsafe static double hf(CGACAMBalance* t)
+	{
+		return *((double*)t);
+	}
+
+	internal unsafe static double hg(CGACAMBalance* t)
+	{
+		return *((double*)((IntPtr)t + 8));
+	}
+
+	internal unsafe static double hh(CGACAMBalance* t)
+	{
+		return *((double*)((IntPtr)t + 16));
+	}
+
+	internal unsafe static CGACAMLuminance* hj(CGACAMLuminance* t)
+	{
+		*(sbyte*)t = 0;
+		*((double*)((IntPtr)t + 8)) = 0.0;
+		*(int*)((IntPtr)t + 16) = 0;
+		*(int*)((IntPtr)t + 20) = 0;
+		*(int*)((IntPtr)t + 24) = 0;
+		*(int*)((IntPtr)t + 28) = 0;
+		return t;
+	}
+
+	internal unsafe static CGACAMLuminance* hj(CGACAMLuminance* t, [MarshalAs(UnmanagedType.U1)] bool bEffect, double dInGamma, int nInHighLight, int nInShadow, int nOutHighLight, int noutShadow)
+	{
+		*(bool*)t = bEffect;
+		*((double*)((IntPtr)t + 8)) = dInGamma;
+		*(int*)((IntPtr)t + 16) = nInHighLight;
+		*(int*)((IntPtr)t + 20) = nInShadow;
+		*(int*)((IntPtr)t + 24) = nOutHighLight;
+		*(int*)((IntPtr)t + 28) = noutShadow;
+		return t;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool hk(CGACAMLuminance* t)
+	{
+		return *(byte*)t != 0;
+	}
+
+	internal unsafe static double hl(CGACAMLuminance* t)
+	{
+		return *((double*)((IntPtr)t + 8));
+	}
+
+	internal unsafe static int hm(CGACAMLuminance* t)
+	{
+		return *(int*)((IntPtr)t + 16);
+	}
+
+	internal unsafe static int hn(CGACAMLuminance* t)
+	{
+		return *(int*)((IntPtr)t + 20);
+	}
+
+	internal unsafe static int ho(CGACAMLuminance* t)
+	{
+		return *(int*)((IntPtr)t + 24);
+	}
+
+	internal unsafe static int hp(CGACAMLuminance* t)
+	{
+		return *(int*)((IntPtr)t + 28);
+	}
+
+	internal unsafe static CPosition* ht(CGarnetAcquisition.CImpl* t, CPosition* result)
+	{
+		// Both handles wrap the same pointer at offset 0, so X and Y come from one managed
+		// acquisition object.
+		GCHandle firstHandle = (GCHandle)new IntPtr(*(int*)t);
+		GarnetAcquisition garnetAcquisition = (GarnetAcquisition)firstHandle.Target;
+		GCHandle secondHandle = (GCHandle)new IntPtr(*(int*)t);
+		GarnetAcquisition garnetAcquisition2 = (GarnetAcquisition)secondHandle.Target;
+		// X and Y are widened to 64 bits to fill the two 8-byte fields of the position.
+		rm(result, garnetAcquisition2.XYStagePositionValue.X, garnetAcquisition.XYStagePositionValue.Y);
+		return result;
+	}
+
+	/// <summary>
+	/// Allocates a 4-byte impl that holds only a GC handle. If hs throws, the finally block frees
+	/// the raw block so a failed constructor does not leak it.
+	/// </summary>
+	internal unsafe static CGarnetAcquisition* hw(CGarnetAcquisition* t, void* pData, uint nSize)
+	{
+		bool completed = false;
+		CGarnetAcquisition.CImpl* ptr = (CGarnetAcquisition.CImpl*)@new(4u);
+		CGarnetAcquisition.CImpl* impl;
+		try
+		{
+			if (ptr != null)
+			{
+				impl = hs(ptr, pData, nSize);
+				completed = true;
+			}
+			else
+			{
+				impl = null;
+				completed = true;
+			}
+		}
+		finally
+		{
+			if (!completed)
+			{
+				delete(ptr);
+			}
+		}
+		*(int*)t = (int)impl;
+		return t;
+	}
+
+	internal unsafe static void hx(CGarnetAcquisition* t)
+	{
+		// The handle must be freed before the block is deleted, because the block is the only
+		// place the handle is stored.
+		CGarnetAcquisition.CImpl* ptr = (CGarnetAcquisition.CImpl*)(*(int*)t);
+		if (ptr != null)
+		{
+			GCHandle handle = (GCHandle)new IntPtr(*(int*)ptr);
+			handle.Free();
+			*(int*)ptr = 0;
+			delete(ptr);
+		}
+	}
+
+	[DebuggerStepThrough]
+	internal unsafe static void il(x* t)
+	{
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)t);
+		handle.Free();
+		*(int*)t = 0;
+	}
+
+	internal unsafe static void im(CObjLens* t)
+	{
+		wg((std.g*)t);
+	}
+
+	internal unsafe static CRGBCorrection* iv(CGarnetHead.CImpl* t, CRGBCorrection* result)
+	{
+		// All three handles read the same slot, so the red, green and blue values come from one
+		// head object.
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)t);
+		GarnetHead garnetHead = (GarnetHead)handle.Target;
+		GCHandle handle2 = (GCHandle)new IntPtr(*(int*)t);
+		GarnetHead garnetHead2 = (GarnetHead)handle2.Target;
+		GCHandle handle3 = (GCHandle)new IntPtr(*(int*)t);
+		GarnetHead garnetHead3 = (GarnetHead)handle3.Target;
+		rp(result, garnetHead3.RGBCorrectionValue.RedCorrection, garnetHead2.RGBCorrectionValue.GreenCorrection, garnetHead.RGBCorrectionValue.BlueCorrection);
+		return result;
+	}
+
+	internal unsafe static CGACAMLuminance* iw(CGarnetHead.CImpl* t, CGACAMLuminance* result)
+	{
+		// Six separate reads of LevelCorrectionValue return copies of one struct; each supplies a
+		// single field to hj.
+		GACAMLuminance levelCorrectionValue = ((GarnetHead)((GCHandle)new IntPtr(*(int*)t)).Target).LevelCorrectionValue;
+		GACAMLuminance levelCorrectionValue2 = ((GarnetHead)((GCHandle)new IntPtr(*(int*)t)).Target).LevelCorrectionValue;
+		GACAMLuminance levelCorrectionValue3 = ((GarnetHead)((GCHandle)new IntPtr(*(int*)t)).Target).LevelCorrectionValue;
+		GACAMLuminance levelCorrectionValue4 = ((GarnetHead)((GCHandle)new IntPtr(*(int*)t)).Target).LevelCorrectionValue;
+		GACAMLuminance levelCorrectionValue5 = ((GarnetHead)((GCHandle)new IntPtr(*(int*)t)).Target).LevelCorrectionValue;
+		GACAMLuminance levelCorrectionValue6 = ((GarnetHead)((GCHandle)new IntPtr(*(int*)t)).Target).LevelCorrectionValue;
+		hj(result, levelCorrectionValue6.bEffect, levelCorrectionValue5.dInGamma, levelCorrectionValue4.lInHighLight, levelCorrectionValue3.lInShadow, levelCorrectionValue2.lOutHighLight, levelCorrectionValue.lOutShadow);
+		return result;
+	}
+
+	/// <summary>
+	/// Same allocate-then-construct pattern as hw: the impl is deleted only when ir throws.
+	/// </summary>
+	internal unsafe static CGarnetHead* jk(CGarnetHead* t, void* pData, uint nSize)
+	{
+		bool completed = false;
+		CGarnetHead.CImpl* ptr = (CGarnetHead.CImpl*)@new(4u);
+		CGarnetHead.CImpl* impl;
+		try
+		{
+			if (ptr != null)
+			{
+				impl = ir(ptr, pData, nSize);
+				completed = true;
+			}
+			else
+			{
+				impl = null;
+				completed = true;
+			}
+		}
+		finally
+		{
+			if (!completed)
+			{
+				delete(ptr);
+			}
+		}
+		*(int*)t = (int)impl;
+		return t;
+	}
+
+	internal unsafe static void jl(CGarnetHead* t)
+	{
+		// A null impl is allowed here, matching the null result jk stores when allocation fails.
+		CGarnetHead.CImpl* ptr = (CGarnetHead.CImpl*)(*(int*)t);
+		if (ptr != null)
+		{
+			GCHandle handle = (GCHandle)new IntPtr(*(int*)ptr);
+			handle.Free();
+			*(int*)ptr = 0;
+			delete(ptr);
+		}
+	}
+
+	/// <summary>
+	/// Vector release: begin, end and capacity sit at offsets 4, 8 and 12. All three are zeroed so
+	/// a second release is harmless.
+	/// </summary>
+	internal unsafe static void kx(std.aq* t)
+	{
+		uint begin = (uint)(*(int*)((IntPtr)t + 4));
+		if (begin != 0)
+		{
+			delete((void*)begin);
+		}
+		*(int*)((IntPtr)t + 4) = 0;
+		*(int*)((IntPtr)t + 8) = 0;
+		*(int*)((IntPtr)t + 12) = 0;
+	}
+
+	[DebuggerStepThrough]
+	internal unsafe static void ky(ar* t)
+	{
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)t);
+		handle.Free();
+		*(int*)t = 0;
+	}
+
+	internal unsafe static void la(std.ak* t)
+	{
+		uint begin = (uint)(*(int*)((IntPtr)t + 4));
+		if (begin != 0)
+		{
+			delete((void*)begin);
+		}
+		*(int*)((IntPtr)t + 4) = 0;
+		*(int*)((IntPtr)t + 8) = 0;
+		*(int*)((IntPtr)t + 12) = 0;
+	}
+
+	internal unsafe static void ld(std.al* t)
+	{
+		uint begin = (uint)(*(int*)((IntPtr)t + 4));
+		if (begin != 0)
+		{
+			delete((void*)begin);
+		}
+		*(int*)((IntPtr)t + 4) = 0;
+		*(int*)((IntPtr)t + 8) = 0;
+		*(int*)((IntPtr)t + 12) = 0;
+	}
+
+	internal unsafe static void lf(std.am* t)
+	{
+		mg(t);
+	}
+
+	internal unsafe static void li(std.an* t)
+	{
+		uint begin = (uint)(*(int*)((IntPtr)t + 4));
+		if (begin != 0)
+		{
+			delete((void*)begin);
+		}
+		*(int*)((IntPtr)t + 4) = 0;
+		*(int*)((IntPtr)t + 8) = 0;
+		*(int*)((IntPtr)t + 12) = 0;
+	}
+
+	/// <summary>
+	/// Channel elements own strings, so each is destroyed through pd before the block is freed; a
+	/// plain delete would leak them.
+	/// </summary>
+	internal unsafe static void ll(std.ao* t)
+	{
+		uint begin = (uint)(*(int*)((IntPtr)t + 4));
+		if (begin != 0)
+		{
+			std._Nonscalar_ptr_iterator_tag iteratorTag = default(std._Nonscalar_ptr_iterator_tag);
+			pd((CColorChannel*)begin, (CColorChannel*)(*(int*)((IntPtr)t + 8)), (std.ay*)t, iteratorTag);
+			delete((void*)(*(int*)((IntPtr)t + 4)));
+		}
+		*(int*)((IntPtr)t + 4) = 0;
+		*(int*)((IntPtr)t + 8) = 0;
+		*(int*)((IntPtr)t + 12) = 0;
+	}
+
+	internal unsafe static void lo(std.ap* t)
+	{
+		uint begin = (uint)(*(int*)((IntPtr)t + 4));
+		if (begin != 0)
+		{
+			delete((void*)begin);
+		}
+		*(int*)((IntPtr)t + 4) = 0;
+		*(int*)((IntPtr)t + 8) = 0;
+		*(int*)((IntPtr)t + 12) = 0;
+	}
+
+	/// <summary>
+	/// The count is (end - begin) / 8, because elements are doubles; an unallocated vector reports
+	/// 0.
+	/// </summary>
+	internal unsafe static uint lq(std.aq* t)
+	{
+		uint begin = (uint)(*(int*)((IntPtr)t + 4));
+		uint result;
+		if (begin == 0)
+		{
+			result = 0u;
+		}
+		else
+		{
+			result = (uint)(*(int*)((IntPtr)t + 8) - (int)begin >> 3);
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// A capacity of 0 allocates nothing and returns false. Above 536870911 the byte size would
+	/// overflow 32 bits (the limit times 8 is about 4 GiB), so my is called first.
+	/// </summary>
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool lr(std.aq* t, uint _Capacity)
+	{
+		*(int*)((IntPtr)t + 4) = 0;
+		*(int*)((IntPtr)t + 8) = 0;
+		*(int*)((IntPtr)t + 12) = 0;
+		bool result;
+		if (_Capacity == 0u)
+		{
+			result = false;
+		}
+		else
+		{
+			if (_Capacity > 536870911u)
+			{
+				my();
+			}
+			double* ptr = na((std.at*)t, _Capacity);
+			*(int*)((IntPtr)t + 4) = (int)ptr;
+			*(int*)((IntPtr)t + 8) = (int)ptr;
+			*(int*)((IntPtr)t + 12) = (int)_Capacity * 8 + (int)ptr;
+			result = true;
+		}
+		return result;
+	}
+
+	internal unsafe static void ls(std.aq* t)
+	{
+		uint begin = (uint)(*(int*)((IntPtr)t + 4));
+		if (begin != 0)
+		{
+			delete((void*)begin);
+		}
+		*(int*)((IntPtr)t + 4) = 0;
+		*(int*)((IntPtr)t + 8) = 0;
+		*(int*)((IntPtr)t + 12) = 0;
+	}
+
+	/// <summary>
+	/// Fills _Count copies of *_Val and returns the end of the filled range. A count of zero writes
+	/// nothing and returns _Ptr.
+	/// </summary>
+	internal unsafe static double* lt(std.aq* t, double* _Ptr, uint _Count, double* _Val)
+	{
+		double* ptr = _Ptr;
+		uint remaining = _Count;
+		if (_Count > 0u)
+		{
+			do
+			{
+				*((double*)ptr) = *((double*)_Val);
+				remaining--;
+				ptr += 8 / 8;
+			}
+			while (remaining > 0u);
+		}
+
+		return (double*)((int)(_Count * 8u) + (nint)_Ptr);
+	}
+
+	internal unsafe static uint lu(std.ak* t)
+	{
+		uint begin = (uint)(*(int*)((IntPtr)t + 4));
+		uint result;
+		if (begin == 0)
+		{
+			result = 0u;
+		}
+		else
+		{
+			result = (uint)(*(int*)((IntPtr)t + 8) - (int)begin >> 3);
+		}
+		return result;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool lw(std.ak* t, uint _Capacity)
+	{
+		*(int*)((IntPtr)t + 4) = 0;
+		*(int*)((IntPtr)t + 8) = 0;
+		*(int*)((IntPtr)t + 12) = 0;
+		bool result;
+		if (_Capacity == 0u)
+		{
+			result = false;
+		}
+		else
+		{
+			// 536870911 is the largest count whose 8-byte elements fit in 32 bits.
+			if (_Capacity > 536870911u)
+			{
+				nc();
+			}
+			CGACAMAESpeed* ptr = ne((std.au*)t, _Capacity);
+			*(int*)((IntPtr)t + 4) = (int)ptr;
+			*(int*)((IntPtr)t + 8) = (int)ptr;
+			*(int*)((IntPtr)t + 12) = (int)_Capacity * 8 + (int)ptr;
+			result = true;
+		}
+		return result;
+	}
+
+	internal unsafe static void lx(std.ak* t)
+	{
+		uint begin = (uint)(*(int*)((IntPtr)t + 4));
+		if (begin != 0)
+		{
+			delete((void*)begin);
+		}
+		*(int*)((IntPtr)t + 4) = 0;
+		*(int*)((IntPtr)t + 8) = 0;
+		*(int*)((IntPtr)t + 12) = 0;
+	}
+
+	internal unsafe static uint lz(std.al* t)
+	{
+		uint begin = (uint)(*(int*)((IntPtr)t + 4));
+		uint result;
+		if (begin == 0)
+		{
+			result = 0u;
+		}
+		else
+		{
+			result = (uint)(*(int*)((IntPtr)t + 8) - (int)begin >> 2);
+		}
+		return result;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool mb(std.al* t, uint _Capacity)
+	{
+		*(int*)((IntPtr)t + 4) = 0;
+		*(int*)((IntPtr)t + 8) = 0;
+		*(int*)((IntPtr)t + 12) = 0;
+		bool result;
+		if (_Capacity == 0u)
+		{
+			result = false;
+		}
+		else
+		{
+			// Elements here are 4 bytes, so the limit is 1073741823.
+			if (_Capacity > 1073741823u)
+			{
+				ng();
+			}
+			EGACAMExpAdjust* ptr = ni((std.av*)t, _Capacity);
+			*(int*)((IntPtr)t + 4) = (int)ptr;
+			*(int*)((IntPtr)t + 8) = (int)ptr;
+			*(int*)((IntPtr)t + 12) = (int)_Capacity * 4 + (int)ptr;
+			result = true;
+		}
+		return result;
+	}
+
+	internal unsafe static void mc(std.al* t)
+	{
+		uint begin = (uint)(*(int*)((IntPtr)t + 4));
+		if (begin != 0)
+		{
+			delete((void*)begin);
+		}
+		*(int*)((IntPtr)t + 4) = 0;
+		*(int*)((IntPtr)t + 8) = 0;
+		*(int*)((IntPtr)t + 12) = 0;
+	}
+
+	/// <summary>
+	/// Lens elements are 48 bytes, so the count uses a division rather than a shift.
+	/// </summary>
+	internal unsafe static uint me(std.am* t)
+	{
+		uint begin = (uint)(*(int*)((IntPtr)t + 4));
+		uint result;
+		if (begin == 0)
+		{
+			result = 0u;
+		}
+		else
+		{
+			result = (uint)((*(int*)((IntPtr)t + 8) - (int)begin) / 48);
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Each lens starts with a string at offset 0, which must be destroyed before the block is
+	/// freed.
+	/// </summary>
+	internal unsafe static void mg(std.am* t)
+	{
+		uint begin = (uint)(*(int*)((IntPtr)t + 4));
+		if (begin != 0)
+		{
+			CObjLens* end = (CObjLens*)(*(int*)((IntPtr)t + 8));
+			CObjLens* current;
+			for (current = (CObjLens*)begin; current != end; current = (CObjLens*)((IntPtr)current + 48))
+			{
+				wg((std.g*)current);
+			}
+			delete((void*)(*(int*)((IntPtr)t + 4)));
+		}
+		*(int*)((IntPtr)t + 4) = 0;
+		*(int*)((IntPtr)t + 8) = 0;
+		*(int*)((IntPtr)t + 12) = 0;
+	}
+
+	internal unsafe static uint mi(std.an* t)
+	{
+		uint begin = (uint)(*(int*)((IntPtr)t + 4));
+		uint result;
+		if (begin == 0)
+		{
+			result = 0u;
+		}
+		else
+		{
+			result = (uint)(*(int*)((IntPtr)t + 8) - (int)begin >> 4);
+		}
+		return result;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool mk(std.an* t, uint _Capacity)
+	{
+		*(int*)((IntPtr)t + 4) = 0;
+		*(int*)((IntPtr)t + 8) = 0;
+		*(int*)((IntPtr)t + 12) = 0;
+		bool result;
+		if (_Capacity == 0u)
+		{
+			result = false;
+		}
+		else
+		{
+			// Position elements are 16 bytes (two 64-bit values), so the limit is 268435455.
+			if (_Capacity > 268435455u)
+			{
+				np();
+			}
+			CPosition* ptr = nr((std.ax*)t, _Capacity);
+			*(int*)((IntPtr)t + 4) = (int)ptr;
+			*(int*)((IntPtr)t + 8) = (int)ptr;
+			*(int*)((IntPtr)t + 12) = (int)_Capacity * 16 + (int)ptr;
+			result = true;
+		}
+		return result;
+	}
+
+	internal unsafe static void ml(std.an* t)
+	{
+		uint begin = (uint)(*(int*)((IntPtr)t + 4));
+		if (begin != 0)
+		{
+			delete((void*)begin);
+		}
+		*(int*)((IntPtr)t + 4) = 0;
+		*(int*)((IntPtr)t + 8) = 0;
+		*(int*)((IntPtr)t + 12) = 0;
+	}
+
+	internal unsafe static uint mn(std.ao* t)
+	{
+		uint begin = (uint)(*(int*)((IntPtr)t + 4));
+		uint result;
+		if (begin == 0)
+		{
+			result = 0u;
+		}
+		else
+		{
+			// Channel elements are 96 bytes; the count is (end - begin) / 96.
+			result = (uint)((*(int*)((IntPtr)t + 8) - (int)begin) / 96);
+		}
+		return result;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool mp(std.ao* t, uint _Capacity)
+	{
+		*(int*)((IntPtr)t + 4) = 0;
+		*(int*)((IntPtr)t + 8) = 0;
+		*(int*)((IntPtr)t + 12) = 0;
+		bool result;
+		if (_Capacity == 0u)
+		{
+			result = false;
+		}
+		else
+		{
+			// 44739242 * 96 is just under 2^32, the largest channel count whose byte size fits in
+			// 32 bits.
+			if (_Capacity > 44739242u)
+			{
+				nu();
+			}
+			CColorChannel* ptr = nw((std.ay*)t, _Capacity);
+			*(int*)((IntPtr)t + 4) = (int)ptr;
+			*(int*)((IntPtr)t + 8) = (int)ptr;
+			*(int*)((IntPtr)t + 12) = (int)_Capacity * 96 + (int)ptr;
+			result = true;
+		}
+		return result;
+	}
+
+	internal unsafe static void mq(std.ao* t)
+	{
+		uint begin = (uint)(*(int*)((IntPtr)t + 4));
+		if (begin != 0)
+		{
+			std._Nonscalar_ptr_iterator_tag iteratorTag = default(std._Nonscalar_ptr_iterator_tag);
+			pd((CColorChannel*)begin, (CColorChannel*)(*(int*)((IntPtr)t + 8)), (std.ay*)t, iteratorTag);
+			delete((void*)(*(int*)((IntPtr)t + 4)));
+		}
+		*(int*)((IntPtr)t + 4) = 0;
+		*(int*)((IntPtr)t + 8) = 0;
+		*(int*)((IntPtr)t + 12) = 0;
+	}
+
+	internal unsafe static uint ms(std.ap* t)
+	{
+		uint begin = (uint)(*(int*)((IntPtr)t + 4));
+		uint result;
+		if (begin == 0)
+		{
+			result = 0u;
+		}
+		else
+		{
+			result = (uint)(*(int*)((IntPtr)t + 8) - (int)begin >> 2);
+		}
+		return result;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool mu(std.ap* t, uint _Capacity)
+	{
+		*(int*)((IntPtr)t + 4) = 0;
+		*(int*)((IntPtr)t + 8) = 0;
+		*(int*)((IntPtr)t + 12) = 0;
+		bool result;
+		if (_Capacity == 0u)
+		{
+			result = false;
+		}
+		else
+		{
+			if (_Capacity > 1073741823u)
+			{
+				ny();
+			}
+			EGACAMAEMode* ptr = oa((std.az*)t, _Capacity);
+			*(int*)((IntPtr)t + 4) = (int)ptr;
+			*(int*)((IntPtr)t + 8) = (int)ptr;
+			*(int*)((IntPtr)t + 12) = (int)_Capacity * 4 + (int)ptr;
+			result = true;
+		}
+		return result;
+	}
+
+	internal unsafe static void mv(std.ap* t)
+	{
+		uint begin = (uint)(*(int*)((IntPtr)t + 4));
+		if (begin != 0)
+		{
+			delete((void*)begin);
+		}
+		*(int*)((IntPtr)t + 4) = 0;
+		*(int*)((IntPtr)t + 8) = 0;
+		*(int*)((IntPtr)t + 12) = 0;
+	}
+
+	internal unsafe static void mz(std.at* t, double* _Ptr, uint __unnamed001)
+	{
+		delete(_Ptr);
+	}
+
+	internal unsafe static void nd(std.au* t, CGACAMAESpeed* _Ptr, uint __unnamed001)
+	{
+		delete(_Ptr);
+	}
+
+	internal unsafe static void nh(std.av* t, EGACAMExpAdjust* _Ptr, uint __unnamed001)
+	{
+		delete(_Ptr);
+	}
+
+	internal unsafe static void nj(std.am* t, CObjLens* _First, CObjLens* _Last)
+	{
+		CObjLens* ptr;
+		for (ptr = _First; ptr != _Last; ptr = (CObjLens*)((IntPtr)ptr + 48))
+		{
+			wg((std.g*)ptr);
+		}
+	}
+
+	internal unsafe static void nm(std.aw* t, CObjLens* _Ptr, uint __unnamed001)
+	{
+		delete(_Ptr);
+	}
+
+	internal unsafe static void nq(std.ax* t, CPosition* _Ptr, uint __unnamed001)
+	{
+		delete(_Ptr);
+	}
+
+	internal unsafe static void ns(std.ao* t, CColorChannel* _First, CColorChannel* _Last)
+	{
+		std._Nonscalar_ptr_iterator_tag iteratorTag = default(std._Nonscalar_ptr_iterator_tag);
+		pd(_First, _Last, (std.ay*)t, iteratorTag);
+	}
+
+	internal unsafe static void nv(std.ay* t, CColorChannel* _Ptr, uint __unnamed001)
+	{
+		delete(_Ptr);
+	}
+
+	internal unsafe static void nz(std.az* t, EGACAMAEMode* _Ptr, uint __unnamed001)
+	{
+		delete(_Ptr);
+	}
+
+	/// <summary>
+	/// Copies a range of doubles with memmove_s, so overlapping ranges still copy correctly.
+	/// Returns the end of the destination.
+	/// </summary>
+	internal unsafe static double* oh(std.aq* t, double* _First, double* _Last, double* _Ptr)
+	{
+		uint count = (uint)(int)((nint)_Last - (nint)_First >> 3);
+		int byteCount = (int)count * 8;
+		nint end = byteCount + (nint)_Ptr;
+		if (count > 0u)
+		{
+			memmove_s(_Ptr, (uint)byteCount, _First, (uint)byteCount);
+		}
+		return (double*)end;
+	}
+
+	/// <summary>
+	/// Copies backward: the destination range ends at _Dest and its start is returned. This is used
+	/// when a range is shifted toward higher addresses.
+	/// </summary>
+	internal unsafe static double* oi(double* _First, double* _Last, double* _Dest)
+	{
+		int count = (int)((nint)_Last - (nint)_First >> 3);
+		int byteCount = count * 8;
+		double* ptr = (double*)((nint)_Dest - byteCount);
+		if (count > 0)
+		{
+			memmove_s(ptr, (uint)byteCount, _First, (uint)byteCount);
+		}
+		return (double*)ptr;
+	}
+
+	/// <summary>
+	/// Copies from the back, one element at a time, so an overlapping shift to the right does not
+	/// overwrite source elements before they are read.
+	/// </summary>
+	internal unsafe static EGACAMExpAdjust* om(EGACAMExpAdjust* _First, EGACAMExpAdjust* _Last, EGACAMExpAdjust* _Dest)
+	{
+		EGACAMExpAdjust* ptr = _Last;
+		EGACAMExpAdjust* dest = _Dest;
+		if (_First != _Last)
+		{
+			do
+			{
+				ptr = (EGACAMExpAdjust*)((IntPtr)ptr - 4);
+				dest = (EGACAMExpAdjust*)((IntPtr)dest - 4);
+				*(int*)dest = *(int*)ptr;
+			}
+			while (ptr != _First);
+		}
+		return dest;
+	}
+
+	/// <summary>
+	/// Same as om, but with 48-byte lens elements copied through rg so their strings are assigned
+	/// properly.
+	/// </summary>
+	internal unsafe static CObjLens* op(CObjLens* _First, CObjLens* _Last, CObjLens* _Dest)
+	{
+		CObjLens* ptr = _Last;
+		CObjLens* dest = _Dest;
+		if (_First != _Last)
+		{
+			do
+			{
+				ptr = (CObjLens*)((IntPtr)ptr - 48);
+				dest = (CObjLens*)((IntPtr)dest - 48);
+				rg(dest, ptr);
+			}
+			while (ptr != _First);
+		}
+		return dest;
+	}
+
+	/// <summary>
+	/// Backward copy for 96-byte channels through gb.
+	/// </summary>
+	internal unsafe static CColorChannel* ou(CColorChannel* _First, CColorChannel* _Last, CColorChannel* _Dest)
+	{
+		CColorChannel* ptr = _Last;
+		CColorChannel* dest = _Dest;
+		if (_First != _Last)
+		{
+			do
+			{
+				ptr = (CColorChannel*)((IntPtr)ptr - 96);
+				dest = (CColorChannel*)((IntPtr)dest - 96);
+				gb(dest, ptr);
+			}
+			while (ptr != _First);
+		}
+		return dest;
+	}
+
+	internal unsafe static EGACAMAEMode* ow(EGACAMAEMode* _First, EGACAMAEMode* _Last, EGACAMAEMode* _Dest)
+	{
+		EGACAMAEMode* ptr = _Last;
+		EGACAMAEMode* dest = _Dest;
+		if (_First != _Last)
+		{
+			do
+			{
+				ptr = (EGACAMAEMode*)((IntPtr)ptr - 4);
+				dest = (EGACAMAEMode*)((IntPtr)dest - 4);
+				*(int*)dest = *(int*)ptr;
+			}
+			while (ptr != _First);
+		}
+		return dest;
+	}
+
+	/// <summary>
+	/// Placement construction. If rf throws, the no-op placement delete runs, so the caller's
+	/// storage is never freed here.
+	/// </summary>
+	internal unsafe static void pe(std.aw* t, CObjLens* _Ptr, CObjLens* _Val)
+	{
+		CObjLens* target = _Ptr;
+		void* place = _Ptr;
+		bool completed = false;
+		try
+		{
+			if (_Ptr != null)
+			{
+				rf(_Ptr, _Val);
+				completed = true;
+			}
+			else
+			{
+				completed = true;
+			}
+		}
+		finally
+		{
+			if (!completed)
+			{
+				delete(target, place);
+			}
+		}
+	}
+
+	internal unsafe static void pf(std.ay* t, CColorChannel* _Ptr, CColorChannel* _Val)
+	{
+		CColorChannel* target = _Ptr;
+		void* place = _Ptr;
+		bool completed = false;
+		try
+		{
+			if (_Ptr != null)
+			{
+				ga(_Ptr, _Val);
+				completed = true;
+			}
+			else
+			{
+				completed = true;
+			}
+		}
+		finally
+		{
+			if (!completed)
+			{
+				delete(target, place);
+			}
+		}
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool pm(std.z* t, std.z* _Right)
+	{
+		// Inequality of two iterators: true when their stored pointers differ.
+		return ((int)(*(int*)t == *(int*)_Right ? 1 : 0) == 0) ? true : false;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool pn(std.ab* t, std.ab* _Right)
+	{
+		return ((int)(*(int*)t == *(int*)_Right ? 1 : 0) == 0) ? true : false;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool po(std.ae* t, std.ae* _Right)
+	{
+		return ((int)(*(int*)t == *(int*)_Right ? 1 : 0) == 0) ? true : false;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool pp(std.ag* t, std.ag* _Right)
+	{
+		return ((int)(*(int*)t == *(int*)_Right ? 1 : 0) == 0) ? true : false;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool pq(std.ai* t, std.ai* _Right)
+	{
+		return ((int)(*(int*)t == *(int*)_Right ? 1 : 0) == 0) ? true : false;
+	}
+
+	/// <summary>
+	/// Placement delete does nothing; the storage belongs to the caller.
+	/// </summary>
+	internal unsafe static void delete(void* t, void* arg)
+	{
+	}
+
+	internal unsafe static sbyte* py(std.logic_error* t)
+	{
+		return wc((std.f*)((IntPtr)t + 12));
+	}
+
+	internal unsafe static CZStackAcquisition* qf(CZStackAcquisition* t, CZStackAcquisition* _Right)
+	{
+		*(int*)((IntPtr)t + 4) = *(int*)((IntPtr)_Right + 4);
+		return t;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool ql(CLoadGarnetTIF* t, IOHRESULT iohResult)
+	{
+		// The handler at offset 4 may be null; the error is then only reported through the return
+		// value and not stored on a handler.
+		uint handler = (uint)(*(int*)((IntPtr)t + 4));
+		if (handler != 0)
+		{
+			iohSetLastError((LPIOHANDLER__*)handler, iohResult, 0);
+		}
+		// Returns true only for IOERR_NONE, so callers can chain "set error and test" in one
+		// expression.
+		return (iohResult == IOHRESULT.IOERR_NONE) ? true : false;
+	}
+
+	internal unsafe static double qq(CLoadGarnetTIF* t)
+	{
+		// Pixel size is treated as zero below 1E-07; the result is then double.MaxValue so callers
+		// never divide by zero or get a tiny scale from an unset pixel size.
+		double pixelSize = kh(*(int*)((IntPtr)t + 96));
+		double result;
+		if (Math.Abs(pixelSize) < 1E-07)
+		{
+			result = 1.7976931348623157E+308;
+		}
+		else
+		{
+			EGAMSObjective eGAMSObjective = qp(t);
+			double magnification;
+			// Objectives not listed fall back to 40, the same factor as the 400 and 200 cases, so
+			// an unknown objective still yields a finite scale.
+			switch (eGAMSObjective)
+			{
+			case EGAMSObjective.EGAMS_OBJA_100:
+				magnification = 10.0;
+				break;
+			case EGAMSObjective.EGAMS_OBJA_400:
+			case EGAMSObjective.EGAMS_OBJB_200:
+			case EGAMSObjective.EGAMS_OBJC_400:
+				magnification = 40.0;
+				break;
+			case EGAMSObjective.EGAMS_OBJB_400:
+			case EGAMSObjective.EGAMS_OBJD_60:
+				magnification = 60.0;
+				break;
+			default:
+				magnification = 40.0;
+				break;
+			}
+			// Example: a pixel size of 0.1 with a factor of 60 gives 6.0.
+			result = magnification * pixelSize;
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Destroys and frees the head, then nulls the caller's pointer. A null input only clears the
+	/// pointer.
+	/// </summary>
+	internal unsafe static void qy(CGarnetHead** pInstance)
+	{
+		CGarnetHead* ptr = (CGarnetHead*)(*(int*)pInstance);
+		if (ptr != null)
+		{
+			CGarnetHead* instance = ptr;
+			jl(instance);
+			delete(instance);
+		}
+		*(int*)pInstance = 0;
+	}
+
+	internal unsafe static void qz(CGarnetAcquisition** pInstance)
+	{
+		CGarnetAcquisition* ptr = (CGarnetAcquisition*)(*(int*)pInstance);
+		if (ptr != null)
+		{
+			CGarnetAcquisition* instance = ptr;
+			hx(instance);
+			delete(instance);
+		}
+		*(int*)pInstance = 0;
+	}
+
+	internal unsafe static void ra(CTimeLapseAcquisition** pInstance)
+	{
+		CTimeLapseAcquisition* ptr = (CTimeLapseAcquisition*)(*(int*)pInstance);
+		if (ptr != null)
+		{
+			CTimeLapseAcquisition* instance = ptr;
+			tn(instance);
+			delete(instance);
+		}
+		*(int*)pInstance = 0;
+	}
+
+	internal unsafe static void rc(CTiledImageAcquisition** pInstance)
+	{
+		CTiledImageAcquisition* ptr = (CTiledImageAcquisition*)(*(int*)pInstance);
+		if (ptr != null)
+		{
+			CTiledImageAcquisition* instance = ptr;
+			tf(instance);
+			delete(instance);
+		}
+		*(int*)pInstance = 0;
+	}
+
+	/// <summary>
+	/// Copies channels forward through gb and returns the end of the destination range.
+	/// </summary>
+	internal unsafe static CColorChannel* rd(CColorChannel* _First, CColorChannel* _Last, CColorChannel* _Dest)
+	{
+		CColorChannel* ptr = _Dest;
+		CColorChannel* source;
+		for (source = _First; source != _Last; source = (CColorChannel*)((IntPtr)source + 96))
+		{
+			gb(ptr, source);
+			ptr = (CColorChannel*)((IntPtr)ptr + 96);
+		}
+		return ptr;
+	}
+
+	internal unsafe static CObjLens* rg(CObjLens* t, CObjLens* rhd)
+	{
+		we((std.g*)t, (std.g*)rhd);
+		*((double*)((IntPtr)t + 32)) = *((double*)((IntPtr)rhd + 32));
+		*(int*)((IntPtr)t + 40) = *(int*)((IntPtr)rhd + 40);
+		*(byte*)((IntPtr)t + 44) = *(byte*)((IntPtr)rhd + 44);
+		*(byte*)((IntPtr)t + 45) = *(byte*)((IntPtr)rhd + 45);
+		return t;
+	}
+
+	internal unsafe static std.g* rh(CObjLens* t)
+	{
+		return (std.g*)t;
+	}
+
+	internal unsafe static double ri(CObjLens* t)
+	{
+		return *((double*)((IntPtr)t + 32));
+	}
+
+	internal unsafe static EGAMSObjective rj(CObjLens* t)
+	{
+		return *(EGAMSObjective*)((IntPtr)t + 40);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool rk(CObjLens* t)
+	{
+		return *(byte*)((IntPtr)t + 44) != 0;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool rl(CObjLens* t)
+	{
+		return *(byte*)((IntPtr)t + 45) != 0;
+	}
+
+	internal unsafe static CPosition* rm(CPosition* t)
+	{
+		*(long*)t = 0L;
+		*(long*)((IntPtr)t + 8) = 0L;
+		return t;
+	}
+
+	internal unsafe static CPosition* rm(CPosition* t, long X, long Y)
+	{
+		*(long*)t = X;
+		*(long*)((IntPtr)t + 8) = Y;
+		return t;
+	}
+
+	internal unsafe static long rn(CPosition* t)
+	{
+		return *(long*)t;
+	}
+
+	internal unsafe static long ro(CPosition* t)
+	{
+		return *(long*)((IntPtr)t + 8);
+	}
+
+	internal unsafe static CRGBCorrection* rp(CRGBCorrection* t)
+	{
+		*(short*)t = 0;
+		*(short*)((IntPtr)t + 2) = 0;
+		*(short*)((IntPtr)t + 4) = 0;
+		return t;
+	}
+
+	internal unsafe static CRGBCorrection* rp(CRGBCorrection* t, short nRedCorrection, short nGreenCorrection, short nBlueCorrection)
+	{
+		*(short*)t = (short)((int)nRedCorrection);
+		*(short*)((IntPtr)t + 2) = (short)((int)nGreenCorrection);
+		*(short*)((IntPtr)t + 4) = (short)((int)nBlueCorrection);
+		return t;
+	}
+
+	internal unsafe static short rq(CRGBCorrection* t)
+	{
+		return *(short*)t;
+	}
+
+	internal unsafe static short rr(CRGBCorrection* t)
+	{
+		return *(short*)((IntPtr)t + 2);
+	}
+
+	internal unsafe static short rs(CRGBCorrection* t)
+	{
+		return *(short*)((IntPtr)t + 4);
+	}
+
+	/// <summary>
+	/// Scale settings copy: the vector of doubles at offset 128 goes through sw so it gets its own
+	/// buffer.
+	/// </summary>
+	internal unsafe static CScaleSettings* ru(CScaleSettings* t, CScaleSettings* rhd)
+	{
+		*(int*)t = *(int*)rhd;
+		we((std.g*)((IntPtr)t + 4), (std.g*)((IntPtr)rhd + 4));
+		*(int*)((IntPtr)t + 32) = *(int*)((IntPtr)rhd + 32);
+		we((std.g*)((IntPtr)t + 36), (std.g*)((IntPtr)rhd + 36));
+		we((std.g*)((IntPtr)t + 64), (std.g*)((IntPtr)rhd + 64));
+		we((std.g*)((IntPtr)t + 92), (std.g*)((IntPtr)rhd + 92));
+		*((double*)((IntPtr)t + 120)) = *((double*)((IntPtr)rhd + 120));
+		sw((std.aq*)((IntPtr)t + 128), (std.aq*)((IntPtr)rhd + 128));
+		we((std.g*)((IntPtr)t + 144), (std.g*)((IntPtr)rhd + 144));
+		*((double*)((IntPtr)t + 176)) = *((double*)((IntPtr)rhd + 176));
+		*((double*)((IntPtr)t + 184)) = *((double*)((IntPtr)rhd + 184));
+		we((std.g*)((IntPtr)t + 192), (std.g*)((IntPtr)rhd + 192));
+		*(byte*)((IntPtr)t + 220) = *(byte*)((IntPtr)rhd + 220);
+		*(byte*)((IntPtr)t + 221) = *(byte*)((IntPtr)rhd + 221);
+		*((double*)((IntPtr)t + 224)) = *((double*)((IntPtr)rhd + 224));
+		*((double*)((IntPtr)t + 232)) = *((double*)((IntPtr)rhd + 232));
+		*((double*)((IntPtr)t + 240)) = *((double*)((IntPtr)rhd + 240));
+		*((double*)((IntPtr)t + 248)) = *((double*)((IntPtr)rhd + 248));
+		we((std.g*)((IntPtr)t + 256), (std.g*)((IntPtr)rhd + 256));
+		we((std.g*)((IntPtr)t + 284), (std.g*)((IntPtr)rhd + 284));
+		*((double*)((IntPtr)t + 312)) = *((double*)((IntPtr)rhd + 312));
+		*((double*)((IntPtr)t + 320)) = *((double*)((IntPtr)rhd + 320));
+		*((double*)((IntPtr)t + 328)) = *((double*)((IntPtr)rhd + 328));
+		*((double*)((IntPtr)t + 336)) = *((double*)((IntPtr)rhd + 336));
+		*(byte*)((IntPtr)t + 344) = *(byte*)((IntPtr)rhd + 344);
+		*(byte*)((IntPtr)t + 345) = *(byte*)((IntPtr)rhd + 345);
+		return t;
+	}
+
+	internal unsafe static EScaleStyles rv(CScaleSettings* t)
+	{
+		return *(EScaleStyles*)t;
+	}
+
+	internal unsafe static std.g* rw(CScaleSettings* t)
+	{
+		return (std.g*)((IntPtr)t + 4);
+	}
+
+	internal unsafe static EScalePositions rx(CScaleSettings* t)
+	{
+		return *(EScalePositions*)((IntPtr)t + 32);
+	}
+
+	internal unsafe static std.g* ry(CScaleSettings* t)
+	{
+		return (std.g*)((IntPtr)t + 36);
+	}
+
+	internal unsafe static std.g* rz(CScaleSettings* t)
+	{
+		return (std.g*)((IntPtr)t + 64);
+	}
+
+	internal unsafe static std.g* sa(CScaleSettings* t)
+	{
+		return (std.g*)((IntPtr)t + 92);
+	}
+
+	internal unsafe static double sb(CScaleSettings* t)
+	{
+		return *((double*)((IntPtr)t + 120));
+	}
+
+	internal unsafe static std.aq* sc(CScaleSettings* t)
+	{
+		return (std.aq*)((IntPtr)t + 128);
+	}
+
+	internal unsafe static std.g* sd(CScaleSettings* t)
+	{
+		return (std.g*)((IntPtr)t + 144);
+	}
+
+	internal unsafe static double se(CScaleSettings* t)
+	{
+		return *((double*)((IntPtr)t + 176));
+	}
+
+	internal unsafe static double sf(CScaleSettings* t)
+	{
+		return *((double*)((IntPtr)t + 184));
+	}
+
+	internal unsafe static std.g* sg(CScaleSettings* t)
+	{
+		return (std.g*)((IntPtr)t + 192);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool sh(CScaleSettings* t)
+	{
+		return *(byte*)((IntPtr)t + 220) != 0;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool si(CScaleSettings* t)
+	{
+		return *(byte*)((IntPtr)t + 221) != 0;
+	}
+
+	internal unsafe static double sj(CScaleSettings* t)
+	{
+		return *((double*)((IntPtr)t + 224));
+	}
+
+	internal unsafe static double sk(CScaleSettings* t)
+	{
+		return *((double*)((IntPtr)t + 232));
+	}
+
+	internal unsafe static double sl(CScaleSettings* t)
+	{
+		return *((double*)((IntPtr)t + 240));
+	}
+
+	internal unsafe static double sm(CScaleSettings* t)
+	{
+		return *((double*)((IntPtr)t + 248));
+	}
+
+	internal unsafe static std.g* sn(CScaleSettings* t)
+	{
+		return (std.g*)((IntPtr)t + 256);
+	}
+
+	internal unsafe static std.g* so(CScaleSettings* t)
+	{
+		return (std.g*)((IntPtr)t + 284);
+	}
+
+	internal unsafe static double sp(CScaleSettings* t)
+	{
+		return *((double*)((IntPtr)t + 312));
+	}
+
+	internal unsafe static double sq(CScaleSettings* t)
+	{
+		return *((double*)((IntPtr)t + 320));
+	}
+
+	internal unsafe static double sr(CScaleSettings* t)
+	{
+		return *((double*)((IntPtr)t + 328));
+	}
+
+	internal unsafe static double ss(CScaleSettings* t)
+	{
+		return *((double*)((IntPtr)t + 336));
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool st(CScaleSettings* t)
+	{
+		return *(byte*)((IntPtr)t + 344) != 0;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool su(CScaleSettings* t)
+	{
+		return *(byte*)((IntPtr)t + 345) != 0;
+	}
+
+	/// <summary>
+	/// Vector assignment. Self-assignment is skipped. When the source is empty, the target is
+	/// cleared and no buffer is allocated.
+	/// </summary>
+	internal unsafe static std.aq* sw(std.aq* t, std.aq* _Right)
+	{
+		if (t != _Right)
+		{
+			uint rightBegin = (uint)(*(int*)((IntPtr)_Right + 4));
+			int rightEnd = 0;
+			int rightCount = 0;
+			if (rightBegin != 0)
+			{
+				rightEnd = *(int*)((IntPtr)_Right + 8);
+				rightCount = rightEnd - (int)rightBegin >> 3;
+			}
+			if (rightCount == 0)
+			{
+				sx(t);
+			}
+			else
+			{
+				uint begin = (uint)(*(int*)((IntPtr)t + 4));
+				int size;
+				if (begin == 0)
+				{
+					size = 0;
+				}
+				else
+				{
+					size = *(int*)((IntPtr)t + 8) - (int)begin >> 3;
+				}
+				// The source fits within the current size: copy over and shrink end to match the
+				// source count.
+				if ((uint)rightCount <= (uint)size)
+				{
+					ta((double*)rightBegin, (double*)rightEnd, (double*)begin);
+					uint newRightBegin = (uint)(*(int*)((IntPtr)_Right + 4));
+					int newRightCount;
+					if (newRightBegin == 0)
+					{
+						newRightCount = 0;
+					}
+					else
+					{
+						newRightCount = *(int*)((IntPtr)_Right + 8) - (int)newRightBegin >> 3;
+					}
+					*(int*)((IntPtr)t + 8) = newRightCount * 8 + *(int*)((IntPtr)t + 4);
+				}
+				else
+				{
+					int capacity;
+					if (begin == 0)
+					{
+						capacity = 0;
+					}
+					else
+					{
+						capacity = *(int*)((IntPtr)t + 12) - (int)begin >> 3;
+					}
+					// The source fits within the capacity: overwrite the existing elements up to
+					// the current size, then append the rest at the end.
+					if ((uint)rightCount <= (uint)capacity)
+					{
+						double* middle = (double*)(lq(t) * 8u + rightBegin);
+						ta((double*)rightBegin, middle, (double*)begin);
+						*(int*)((IntPtr)t + 8) = (int)tb(t, middle, (double*)(*(int*)((IntPtr)_Right + 8)), (double*)(*(int*)((IntPtr)t + 8)));
+					}
+					else
+					{
+						// The source is larger than the capacity: free the old buffer and allocate
+						// one exactly the size of the source. If lr gets 0 it allocates nothing.
+						if (begin != 0)
+						{
+							delete((void*)begin);
+						}
+						if (lr(t, lq(_Right)))
+						{
+							*(int*)((IntPtr)t + 8) = (int)tb(t, (double*)(*(int*)((IntPtr)_Right + 4)), (double*)(*(int*)((IntPtr)_Right + 8)), (double*)(*(int*)((IntPtr)t + 4)));
+						}
+					}
+				}
+			}
+		}
+		return t;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool sy(std.ba* t, std.ba* _Right)
+	{
+		return ((int)(*(int*)t == *(int*)_Right ? 1 : 0) == 0) ? true : false;
+	}
+
+	internal unsafe static double* ta(double* _First, double* _Last, double* _Dest)
+	{
+		int count = (int)((nint)_Last - (nint)_First >> 3);
+		int byteCount = count * 8;
+		nint end = byteCount + (nint)_Dest;
+		if (count > 0)
+		{
+			memmove_s(_Dest, (uint)byteCount, _First, (uint)byteCount);
+		}
+		return (double*)end;
+	}
+
+	internal unsafe static double* tb(std.aq* t, double* _First, double* _Last, double* _Ptr)
+	{
+		uint count = (uint)(int)((nint)_Last - (nint)_First >> 3);
+		int byteCount = (int)count * 8;
+		nint end = byteCount + (nint)_Ptr;
+		if (count > 0u)
+		{
+			memmove_s(_Ptr, (uint)byteCount, _First, (uint)byteCount);
+		}
+		return (double*)end;
+	}
+
+	internal unsafe static CTiledImageAcquisition* te(CTiledImageAcquisition* t, void* pData, uint nSize)
+	{
+		bool completed = false;
+		CTiledImageAcquisition.CImpl* ptr = (CTiledImageAcquisition.CImpl*)@new(4u);
+		CTiledImageAcquisition.CImpl* impl;
+		try
+		{
+			if (ptr != null)
+			{
+				impl = td(ptr, pData, nSize);
+				completed = true;
+			}
+			else
+			{
+				impl = null;
+				completed = true;
+			}
+		}
+		finally
+		{
+			if (!completed)
+			{
+				delete(ptr);
+			}
+		}
+		*(int*)t = (int)impl;
+		return t;
+	}
+
+	internal unsafe static void tf(CTiledImageAcquisition* t)
+	{
+		CTiledImageAcquisition.CImpl* ptr = (CTiledImageAcquisition.CImpl*)(*(int*)t);
+		if (ptr != null)
+		{
+			GCHandle handle = (GCHandle)new IntPtr(*(int*)ptr);
+			handle.Free();
+			*(int*)ptr = 0;
+			delete(ptr);
+		}
+	}
+
+	[DebuggerStepThrough]
+	internal unsafe static void tk(bn* t)
+	{
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)t);
+		handle.Free();
+		*(int*)t = 0;
+	}
+
+	internal unsafe static CTimeLapseAcquisition* tm(CTimeLapseAcquisition* t, void* pData, uint nSize)
+	{
+		bool completed = false;
+		CTimeLapseAcquisition.CImpl* ptr = (CTimeLapseAcquisition.CImpl*)@new(4u);
+		CTimeLapseAcquisition.CImpl* impl;
+		try
+		{
+			if (ptr != null)
+			{
+				impl = tl(ptr, pData, nSize);
+				completed = true;
+			}
+			else
+			{
+				impl = null;
+				completed = true;
+			}
+		}
+		finally
+		{
+			if (!completed)
+			{
+				delete(ptr);
+			}
+		}
+		*(int*)t = (int)impl;
+		return t;
+	}
+
+	internal unsafe static void tn(CTimeLapseAcquisition* t)
+	{
+		CTimeLapseAcquisition.CImpl* ptr = (CTimeLapseAcquisition.CImpl*)(*(int*)t);
+		if (ptr != null)
+		{
+			GCHandle handle = (GCHandle)new IntPtr(*(int*)ptr);
+			handle.Free();
+			*(int*)ptr = 0;
+			delete(ptr);
+		}
+	}
+
+	[DebuggerStepThrough]
+	internal unsafe static void ts(bo* t)
+	{
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)t);
+		handle.Free();
+		*(int*)t = 0;
+	}
+
+	internal unsafe static CWhiteBalanceSetting* tt(CWhiteBalanceSetting* t)
+	{
+		he((CGACAMBalance*)t);
+		*(sbyte*)((IntPtr)t + 24) = 0;
+		return t;
+	}
+
+	[SpecialName]
+	internal unsafe static CWhiteBalanceSetting* tt(CWhiteBalanceSetting* t, CWhiteBalanceSetting* rhd)
+	{
+		he((CGACAMBalance*)t);
+		tu(t, rhd);
+		return t;
+	}
+
+	internal unsafe static CGACAMBalance* tv(CWhiteBalanceSetting* t)
+	{
+		return (CGACAMBalance*)t;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool tw(CWhiteBalanceSetting* t)
+	{
+		return *(byte*)((IntPtr)t + 24) != 0;
+	}
+
+	[DebuggerStepThrough]
+	internal unsafe static void ug(bp* t)
+	{
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)t);
+		handle.Free();
+		*(int*)t = 0;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool uh()
+	{
+		// A reason of 0xFFFFFFFF means the native entry point has not recorded one.
+		int dllMainReasonSet;
+		if (Module1.__native_dllmain_reason == 4294967295u)
+		{
+			dllMainReasonSet = 0;
+		}
+		else
+		{
+			dllMainReasonSet = 1;
+		}
+		bool result;
+		if ((byte)dllMainReasonSet == 0)
+		{
+			result = true;
+		}
+		else
+		{
+			int vcclritReasonSet;
+			if (Module1.__native_vcclrit_reason == 4294967295u)
+			{
+				vcclritReasonSet = 0;
+			}
+			else
+			{
+				vcclritReasonSet = 1;
+			}
+			if ((byte)vcclritReasonSet != 0)
+			{
+				result = true;
+			}
+			else
+			{
+				int otherReason;
+				// Reasons 0 and 1 count as not needing managed initialization here.
+				if (Module1.__native_dllmain_reason != 1u && Module1.__native_dllmain_reason != 0u)
+				{
+					otherReason = 1;
+				}
+				else
+				{
+					otherReason = 0;
+				}
+				result = ((byte)otherReason != 0);
+			}
+		}
+		return result;
+	}
+
+	internal unsafe static int ui(void* cookie)
+	{
+		GC.KeepAlive(2147483647);
+		return 0;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool ul()
+	{
+		int shouldInitialize;
+		// Initialize when this is the default domain and it has not started yet, or when it is
+		// another domain whose native startup state is still uninitialized.
+		if (uj() && !Module1.fb)
+		{
+			shouldInitialize = 1;
+		}
+		else
+		{
+			if (uk() && !Module1.fd && Module1.__native_startup_state == __enative_startup_state.__uninitialized)
+			{
+				shouldInitialize = 1;
+			}
+			else
+			{
+				shouldInitialize = 0;
+			}
+		}
+		return shouldInitialize != 0;
+	}
+
+	internal static void un()
+	{
+		Module1.et = 0;
+	}
+
+	internal static void uo()
+	{
+		Module1.ej = 0;
+	}
+
+	internal static void up()
+	{
+		Module1.eo = false;
+	}
+
+	internal static void uq()
+	{
+		Module1.ew = Progress.State.Ready;
+	}
+
+	internal static void ur()
+	{
+		Module1.er = Progress.State.Ready;
+	}
+
+	internal static void us()
+	{
+		Module1.ez = Progress.State.Ready;
+	}
+
+	internal static void ut()
+	{
+		Module1.em = Progress.State.Ready;
+	}
+
+	internal unsafe static void uv(LanguageSupport* t)
+	{
+		vl((bq*)t, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+		um();
+	}
+
+	[DebuggerStepThrough]
+	internal unsafe static void uz(LanguageSupport* t)
+	{
+		vl((bq*)t, "The C++ module failed to load during registration for the unload events.\n");
+		wq(ve);
+	}
+
+	internal static void vb()
+	{
+		_app_exit_callback();
+	}
+
+	internal unsafe static int vc(void* cookie)
+	{
+		_exit_callback();
+		Module1.fb = false;
+		if (Module1.fh)
+		{
+			_cexit();
+			Module1.__native_startup_state = __enative_startup_state.__uninitialized;
+			Module1.fh = false;
+		}
+		Module1.fd = false;
+		return 0;
+	}
+
+	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+	[PrePrepareMethod]
+	internal static void ve(object source, EventArgs arguments)
+	{
+		// Only the first unload event does the work; Exchange on ej blocks a second run, and
+		// nothing happens unless et is set.
+		if (Module1.et != 0 && System.Threading.Interlocked.Exchange(ref Module1.ej, 1) == 0)
+		{
+			// Only the last reference also runs the domain-wide cleanup in vd.
+			bool isLastReference = System.Threading.Interlocked.Decrement(ref Module1.fe) == 0;
+			_app_exit_callback();
+			if (isLastReference)
+			{
+				vd();
+			}
+		}
+	}
+
+	[DebuggerStepThrough]
+	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+	internal unsafe static void vf(LanguageSupport* t, Exception innerException)
+	{
+		try
+		{
+			bool isLastReference = System.Threading.Interlocked.Decrement(ref Module1.fe) == 0;
+			vb();
+			if (isLastReference)
+			{
+				vd();
+			}
+		}
+		catch (Exception ex)
+		{
+			wp(innerException, ex);
+		}
+		catch
+		{
+			wp(innerException, null);
+		}
+	}
+
+	[DebuggerStepThrough]
+	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+	internal unsafe static void vg(LanguageSupport* t)
+	{
+		// Set in a finally block inside a constrained region, so the reference count and the flag
+		// change together even if an asynchronous exception occurs.
+		bool InitializationBlock = false;
+		System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
+		try
+		{
+			vl((bq*)t, "The C++ module failed to load.\n");
+			System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
+			try
+			{
+			}
+			finally
+			{
+				System.Threading.Interlocked.Increment(ref Module1.fe);
+				InitializationBlock = true;
+			}
+			va(t);
+		}
+		catch (Exception ex)
+		{
+			// Undo the count only if it was taken, then report the failure with the message stored
+			// by the last vl call.
+			if (InitializationBlock)
+			{
+				vf(t, ex);
+			}
+			wn(vm((bq*)t), ex);
+		}
+		catch
+		{
+			if (InitializationBlock)
+			{
+				vf(t, null);
+			}
+			wn(vm((bq*)t), null);
+		}
+	}
+
+	internal unsafe static LanguageSupport* vh(LanguageSupport* t)
+	{
+		vj((bq*)t);
+		return t;
+	}
+
+	internal unsafe static void vi(LanguageSupport* t)
+	{
+		vk((bq*)t);
+	}
+
+	[DebuggerStepThrough]
+	internal unsafe static bq* vj(bq* t)
+	{
+		// The handle starts with a null target; vl later sets it to the current failure message.
+		System.IntPtr value = (System.IntPtr)GCHandle.Alloc(null);
+		*(int*)t = (int)value.ToPointer();
+		return t;
+	}
+
+	[DebuggerStepThrough]
+	internal unsafe static void vk(bq* t)
+	{
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)t);
+		handle.Free();
+		*(int*)t = 0;
+	}
+
+	[DebuggerStepThrough]
+	internal unsafe static bq* vl(bq* t, string message)
+	{
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)t);
+		handle.Target = message;
+		return t;
+	}
+
+	internal unsafe static string vm(bq* t)
+	{
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)t);
+		return (string)handle.Target;
+	}
+
+	[DebuggerStepThrough]
+	internal unsafe static ValueType vo()
+	{
+		if (Module1.fo != null)
+		{
+			System.IntPtr pointer = new System.IntPtr(Module1.fo);
+			return (ValueType)GCHandle.FromIntPtr(pointer);
+		}
+		return null;
+	}
+
+	[DebuggerStepThrough]
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool vs()
+	{
+		int hasHandle;
+		if (vq() == null)
+		{
+			hasHandle = 0;
+		}
+		else
+		{
+			hasHandle = 1;
+		}
+		return hasHandle != 0;
+	}
+
+	[DebuggerStepThrough]
+	internal unsafe static void vt()
+	{
+		// When no handle exists yet, create one and restart the count; every call then adds one
+		// reference, which vv releases.
+		if (!vs())
+		{
+			object gcHandleValue = new object();
+			Module1.fo = null;
+			vp(gcHandleValue);
+			Module1.fp = 0;
+		}
+		Module1.fp++;
+	}
+
+	[DebuggerStepThrough]
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool vu()
+	{
+		vt();
+		return vs();
+	}
+
+	[DebuggerStepThrough]
+	internal static void vv()
+	{
+		Module1.fp--;
+		// The handle is released only when the count falls back to zero.
+		if (Module1.fp == 0)
+		{
+			vr();
+		}
+	}
+
+	[DebuggerStepThrough]
+	internal unsafe static int _initatexit_m()
+	{
+		bool expected = true;
+		int result = 0;
+		if (vu() == expected)
+		{
+			// 128 bytes hold 32 four-byte entries, matching the list size of 32. The pointer is
+			// stored encoded and must be decoded before use.
+			IntPtr intPtr = Marshal.AllocHGlobal(128);
+			Module1.fm = (delegate*<void>*)_encode_pointer((void*)intPtr);
+			Module1.fn = Module1.fm;
+			Module1.fl = 32u;
+			result = 1;
+		}
+		return result;
+	}
+
+	[DebuggerStepThrough]
+	internal unsafe static int _initatexit_app_domain()
+	{
+		bool expected = true;
+		if (vu() == expected)
+		{
+			IntPtr intPtr = Marshal.AllocHGlobal(128);
+			Module1.__onexitbegin_app_domain = (delegate*<void>*)_encode_pointer((void*)intPtr);
+			Module1.__onexitend_app_domain = Module1.__onexitbegin_app_domain;
+			Module1.__exit_list_size_app_domain = 32u;
+		}
+		// Always returns 1, even when vu fails; _initatexit_m instead returns 0 in that case.
+		return 1;
+	}
+
+	[DebuggerStepThrough]
+	internal static ModuleHandle vw()
+	{
+		return typeof(ThisModule).Module.ModuleHandle;
+	}
+
+	[DebuggerStepThrough]
+	internal unsafe static delegate*<void*> vx(delegate*<void*> methodToken)
+	{
+		// The token is resolved against this module's handle to get a callable native function
+		// pointer.
+		return (delegate*<void*>)vw().ResolveMethodHandle((int)methodToken).GetFunctionPointer().ToPointer();
+	}
+}
