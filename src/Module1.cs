@@ -37,10 +37,10 @@ internal unsafe partial class Module1
 	internal static uint __exit_list_size_app_domain;
 
 	[FixedAddressValueType]
-	internal static unsafe delegate*<void>* __onexitbegin_app_domain;
+	internal static unsafe void* __onexitbegin_app_domain;
 
 	[FixedAddressValueType]
-	internal static unsafe delegate*<void>* __onexitend_app_domain;
+	internal static unsafe void* __onexitend_app_domain;
 
 	[FixedAddressValueType]
 	internal static unsafe void* fo;
@@ -406,10 +406,11 @@ internal unsafe partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public static extern void Sleep(uint p0);
 
-	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	[DllImport("_b_ioGarnet.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	public static extern void wn(string p0, Exception p1);
+	public static void wn(string p0, Exception p1)
+	{
+		throw new TypeLoadException(p0, p1);
+	}
 
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -421,15 +422,18 @@ internal unsafe partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public static extern void wo();
 
-	[DllImport("_b_ioGarnet.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern void wp(Exception p0, Exception p1);
+	public static void wp(Exception p0, Exception p1)
+	{
+		throw new AggregateException(Array.FindAll(new[] { p0, p1 }, e => e != null));
+	}
 
-	[DllImport("_b_ioGarnet.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	public static extern void wq(EventHandler p0);
+	public static void wq(EventHandler p0)
+	{
+		AppDomain.CurrentDomain.DomainUnload += p0;
+		AppDomain.CurrentDomain.ProcessExit += p0;
+	}
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
