@@ -1,0 +1,73 @@
+using Xunit;
+
+// Start and stop change the module's shared state, so they run in this one class, one at a time.
+public unsafe class ModuleTests
+{
+	[Fact]
+	public void FirstUseStartsTheModule()
+	{
+		Assert.Equal(1, Module1.et);
+		Assert.True(Module1.fe >= 1);
+		Assert.True(Module1.fm != null);
+		Assert.True(Module1.__onexitbegin_app_domain != null);
+		Assert.Equal(32u, Module1.__exit_list_size_app_domain);
+	}
+
+	[Fact]
+	public void UnloadFreesBothExitListsOnce()
+	{
+		try
+		{
+			Module1.ve(null, null);
+			Assert.Equal(1, Module1.ej);
+			Assert.True(Module1.fm == null);
+			Assert.True(Module1.__onexitbegin_app_domain == null);
+			Assert.Null(Module1.vq());
+			int references = Module1.fe;
+			Module1.ve(null, null);
+			Assert.Equal(references, Module1.fe);
+			Assert.Equal(1, Module1.ej);
+		}
+		finally
+		{
+			// Start again as the module's own start does, for the tests that follow.
+			LanguageSupport languageSupport;
+			Module1.vh(&languageSupport);
+			Module1.vg(&languageSupport);
+			Module1.vi(&languageSupport);
+		}
+	}
+
+	[Fact]
+	public void EntryReasonsDecideWhetherManagedStartIsNeeded()
+	{
+		uint dllmain = Module1.__native_dllmain_reason;
+		uint vcclrit = Module1.__native_vcclrit_reason;
+		bool fb = Module1.fb, fd = Module1.fd;
+		try
+		{
+			Assert.True(Module1.uh());
+			Module1.__native_dllmain_reason = 1u;
+			Assert.False(Module1.uh());
+			Module1.__native_dllmain_reason = 0u;
+			Assert.False(Module1.uh());
+			Module1.__native_dllmain_reason = 2u;
+			Assert.True(Module1.uh());
+			Module1.__native_dllmain_reason = 1u;
+			Module1.__native_vcclrit_reason = 1u;
+			Assert.True(Module1.uh());
+
+			Module1.fb = Module1.fd = true;
+			Assert.False(Module1.ul());
+			Module1.fb = Module1.fd = false;
+			Assert.True(Module1.ul());
+		}
+		finally
+		{
+			Module1.__native_dllmain_reason = dllmain;
+			Module1.__native_vcclrit_reason = vcclrit;
+			Module1.fb = fb;
+			Module1.fd = fd;
+		}
+	}
+}
