@@ -299,7 +299,6 @@ internal unsafe partial class Module1
 			((delegate*<void>)_decode_pointer(*entry))();
 		}
 		Marshal.FreeHGlobal(new IntPtr(first));
-		vv();
 	}
 
 	internal unsafe static void _app_exit_callback()
@@ -310,6 +309,7 @@ internal unsafe partial class Module1
 			Module1.__onexitbegin_app_domain = null;
 			Module1.__onexitend_app_domain = null;
 			Module1.__exit_list_size_app_domain = 0u;
+			vv();
 		}
 	}
 
@@ -321,6 +321,7 @@ internal unsafe partial class Module1
 			Module1.fm = null;
 			Module1.fn = null;
 			Module1.fl = 0u;
+			vv();
 		}
 	}
 }

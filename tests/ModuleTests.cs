@@ -13,12 +13,31 @@ public unsafe class ModuleTests
 		Assert.Equal(32u, Module1.__exit_list_size_app_domain);
 	}
 
+	private static string ran;
+
+	private static void First()
+	{
+		ran += " first";
+	}
+
+	private static void Second()
+	{
+		ran += " second";
+	}
+
 	[Fact]
-	public void UnloadFreesBothExitListsOnce()
+	public void UnloadRunsAndFreesBothExitListsOnce()
 	{
 		try
 		{
+			// Two exit entries, stored encoded as the list keeps them, run last first.
+			void** entries = (void**)Module1._decode_pointer(Module1.__onexitbegin_app_domain);
+			entries[0] = Module1._encode_pointer((delegate*<void>)&First);
+			entries[1] = Module1._encode_pointer((delegate*<void>)&Second);
+			Module1.__onexitend_app_domain = Module1._encode_pointer(entries + 2);
+			ran = "";
 			Module1.ve(null, null);
+			Assert.Equal("second first", ran.Trim());
 			Assert.Equal(1, Module1.ej);
 			Assert.True(Module1.fm == null);
 			Assert.True(Module1.__onexitbegin_app_domain == null);
