@@ -8,6 +8,7 @@
 #include <stdint.h>
 #include <string.h>
 #include <sys/mman.h>
+#include <unistd.h>
 
 #define HEADER 16
 #define LIMIT 0x80000000u
@@ -17,7 +18,8 @@ static uintptr_t cursor = 0x10000000u;
 /* Each block is its own mapping at a moving cursor, its length in a header before it. */
 void *new(uint32_t size)
 {
-	size_t length = (HEADER + size + 4095) & ~(size_t)4095;
+	size_t page = (size_t)sysconf(_SC_PAGESIZE);
+	size_t length = (HEADER + size + page - 1) & ~(page - 1);
 	for (;;) {
 		uintptr_t at = __atomic_fetch_add(&cursor, length, __ATOMIC_SEQ_CST);
 		if (at + length > LIMIT)
