@@ -1,3 +1,4 @@
+using System;
 using Xunit;
 
 // Start and stop change the module's shared state, so they run in this one class, one at a time.
@@ -55,6 +56,34 @@ public unsafe class ModuleTests
 			Module1.vg(&languageSupport);
 			Module1.vi(&languageSupport);
 		}
+	}
+
+	// Runs in the second domain: the first use starts the module there, and this handler, added
+	// after the module's own, sees what the module's stop left behind.
+	private static void StartInSecondDomain()
+	{
+		int* seen = (int*)(IntPtr)AppDomain.CurrentDomain.GetData("seen");
+		seen[0] = Module1.et;
+		AppDomain.CurrentDomain.DomainUnload += (source, arguments) =>
+		{
+			seen[1] = Module1.ej;
+			seen[2] = Module1.__onexitbegin_app_domain == null ? 1 : 0;
+		};
+	}
+
+	[Fact]
+	public void DomainUnloadStopsTheModule()
+	{
+		int* seen = Native.New<int>(12);
+		seen[0] = seen[1] = seen[2] = -1;
+		var setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory };
+		AppDomain domain = AppDomain.CreateDomain("second", null, setup);
+		domain.SetData("seen", (IntPtr)seen);
+		domain.DoCallBack(StartInSecondDomain);
+		AppDomain.Unload(domain);
+		Assert.Equal(1, seen[0]);
+		Assert.Equal(1, seen[1]);
+		Assert.Equal(1, seen[2]);
 	}
 
 	[Fact]
