@@ -48,6 +48,10 @@ public unsafe class VectorTests
 		Assert.False(Module1.lr(vector, 0u));
 		Assert.Equal(0, *(int*)((IntPtr)vector + 4));
 		Assert.Equal("vector<T> too long", Assert.Throws<OverflowException>(() => Module1.lr(vector, 536870912u)).Message);
+		// The largest count is more than the host can hand out: no smaller block instead, and later blocks still come.
+		Module1.lr(vector, 536870911u);
+		Assert.Equal(0, *(int*)((IntPtr)vector + 4));
+		Assert.True(Native.New<double>(8u) != null);
 		std.ak* vectors = Native.New<std.ak>(16u);
 		Assert.Throws<OverflowException>(() => Module1.lw(vectors, 536870912u));
 		Assert.Throws<OverflowException>(() => Module1.mb((std.al*)vectors, 1073741824u));

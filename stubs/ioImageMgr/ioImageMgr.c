@@ -19,11 +19,14 @@ static uintptr_t cursor = 0x10000000u;
 void *new(uint32_t size)
 {
 	size_t page = (size_t)sysconf(_SC_PAGESIZE);
-	size_t length = (HEADER + size + page - 1) & ~(page - 1);
+	size_t length = (HEADER + (size_t)size + page - 1) & ~(page - 1);
 	for (;;) {
-		uintptr_t at = __atomic_fetch_add(&cursor, length, __ATOMIC_SEQ_CST);
-		if (at + length > LIMIT)
-			return NULL;
+		/* The cursor moves only for a block that fits, so a refused request uses up nothing. */
+		uintptr_t at = __atomic_load_n(&cursor, __ATOMIC_SEQ_CST);
+		do
+			if (at + length > LIMIT)
+				return NULL;
+		while (!__atomic_compare_exchange_n(&cursor, &at, at + length, 0, __ATOMIC_SEQ_CST, __ATOMIC_SEQ_CST));
 		void *p = mmap((void *)at, length, PROT_READ | PROT_WRITE, MAP_PRIVATE | MAP_ANONYMOUS | MAP_FIXED_NOREPLACE, -1, 0);
 		if (p == (void *)at) {
 			*(size_t *)p = length;
