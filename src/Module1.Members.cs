@@ -64,9 +64,9 @@ internal unsafe partial class Module1
 	internal unsafe static CColorChannel* ga(CColorChannel* t, CColorChannel* rhd)
 	{
 		*(int*)t = *(int*)rhd;
-		wf((std.g*)((IntPtr)t + 4), (std.g*)((IntPtr)rhd + 4));
-		wf((std.g*)((IntPtr)t + 32), (std.g*)((IntPtr)rhd + 32));
-		wf((std.g*)((IntPtr)t + 60), (std.g*)((IntPtr)rhd + 60));
+		wf((std.wstring*)((IntPtr)t + 4), (std.wstring*)((IntPtr)rhd + 4));
+		wf((std.wstring*)((IntPtr)t + 32), (std.wstring*)((IntPtr)rhd + 32));
+		wf((std.wstring*)((IntPtr)t + 60), (std.wstring*)((IntPtr)rhd + 60));
 		*(int*)((IntPtr)t + 88) = *(int*)((IntPtr)rhd + 88);
 		*(byte*)((IntPtr)t + 92) = *(byte*)((IntPtr)rhd + 92);
 		*(byte*)((IntPtr)t + 93) = *(byte*)((IntPtr)rhd + 93);
@@ -109,7 +109,7 @@ internal unsafe partial class Module1
 		throw new OverflowException("vector<T> too long");
 	}
 
-	internal unsafe static double* na(std.at* t, uint _Count)
+	internal unsafe static double* na(std.allocator<double>* t, uint _Count)
 	{
 		return (double*)@new(_Count * 8u);
 	}
@@ -119,7 +119,7 @@ internal unsafe partial class Module1
 		my();
 	}
 
-	internal unsafe static CGACAMAESpeed* ne(std.au* t, uint _Count)
+	internal unsafe static CGACAMAESpeed* ne(std.allocator<CGACAMAESpeed>* t, uint _Count)
 	{
 		return (CGACAMAESpeed*)@new(_Count * 8u);
 	}
@@ -129,7 +129,7 @@ internal unsafe partial class Module1
 		my();
 	}
 
-	internal unsafe static EGACAMExpAdjust* ni(std.av* t, uint _Count)
+	internal unsafe static EGACAMExpAdjust* ni(std.allocator<EGACAMExpAdjust>* t, uint _Count)
 	{
 		return (EGACAMExpAdjust*)@new(_Count * 4u);
 	}
@@ -139,7 +139,7 @@ internal unsafe partial class Module1
 		my();
 	}
 
-	internal unsafe static CPosition* nr(std.ax* t, uint _Count)
+	internal unsafe static CPosition* nr(std.allocator<CPosition>* t, uint _Count)
 	{
 		return (CPosition*)@new(_Count * 16u);
 	}
@@ -149,7 +149,7 @@ internal unsafe partial class Module1
 		my();
 	}
 
-	internal unsafe static CColorChannel* nw(std.ay* t, uint _Count)
+	internal unsafe static CColorChannel* nw(std.allocator<CColorChannel>* t, uint _Count)
 	{
 		return (CColorChannel*)@new(_Count * 96u);
 	}
@@ -159,18 +159,18 @@ internal unsafe partial class Module1
 		my();
 	}
 
-	internal unsafe static EGACAMAEMode* oa(std.az* t, uint _Count)
+	internal unsafe static EGACAMAEMode* oa(std.allocator<EGACAMAEMode>* t, uint _Count)
 	{
 		return (EGACAMAEMode*)@new(_Count * 4u);
 	}
 
-	internal unsafe static void pd(CColorChannel* _First, CColorChannel* _Last, std.ay* _Al, std._Nonscalar_ptr_iterator_tag __unnamed003)
+	internal unsafe static void pd(CColorChannel* _First, CColorChannel* _Last, std.allocator<CColorChannel>* _Al, std._Nonscalar_ptr_iterator_tag __unnamed003)
 	{
 		for (CColorChannel* ptr = _First; ptr != _Last; ptr = (CColorChannel*)((IntPtr)ptr + 96))
 		{
-			wg((std.g*)((IntPtr)ptr + 4));
-			wg((std.g*)((IntPtr)ptr + 32));
-			wg((std.g*)((IntPtr)ptr + 60));
+			wg((std.wstring*)((IntPtr)ptr + 4));
+			wg((std.wstring*)((IntPtr)ptr + 32));
+			wg((std.wstring*)((IntPtr)ptr + 60));
 		}
 	}
 
@@ -197,7 +197,7 @@ internal unsafe partial class Module1
 
 	internal unsafe static CObjLens* rf(CObjLens* t, CObjLens* rhd)
 	{
-		wf((std.g*)t, (std.g*)rhd);
+		wf((std.wstring*)t, (std.wstring*)rhd);
 		*((double*)((IntPtr)t + 32)) = *((double*)((IntPtr)rhd + 32));
 		*(int*)((IntPtr)t + 40) = *(int*)((IntPtr)rhd + 40);
 		*(byte*)((IntPtr)t + 44) = *(byte*)((IntPtr)rhd + 44);
@@ -205,7 +205,7 @@ internal unsafe partial class Module1
 		return t;
 	}
 
-	internal unsafe static void sx(std.aq* t)
+	internal unsafe static void sx(std.vector<double>* t)
 	{
 		*(int*)((IntPtr)t + 8) = *(int*)((IntPtr)t + 4);
 	}

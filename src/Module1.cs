@@ -5,7 +5,7 @@ using System.Runtime.ConstrainedExecution;
 using System.Runtime.InteropServices;
 using System.Security;
 using System.Diagnostics;
-using b;
+using CrtImplementationDetails;
 using garnet;
 using Garnet.BusinessEntity.Common;
 
@@ -81,17 +81,17 @@ internal unsafe partial class Module1
 	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public unsafe static extern void wb(std.f* p0);
+	public unsafe static extern void wb(std.@string* p0);
 
 	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public unsafe static extern sbyte* wc(std.f* p0);
+	public unsafe static extern sbyte* wc(std.@string* p0);
 
 	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public unsafe static extern std.f* wd(std.f* p0, std.f* p1);
+	public unsafe static extern std.@string* wd(std.@string* p0, std.@string* p1);
 
 	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
@@ -101,22 +101,22 @@ internal unsafe partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public unsafe static extern std.g* we(std.g* p0, std.g* p1);
+	public unsafe static extern std.wstring* we(std.wstring* p0, std.wstring* p1);
 
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public unsafe static extern std.g* wf(std.g* p0, std.g* p1);
+	public unsafe static extern std.wstring* wf(std.wstring* p0, std.wstring* p1);
 
 	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public unsafe static extern std.g* wf(std.g* p0);
+	public unsafe static extern std.wstring* wf(std.wstring* p0);
 
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public unsafe static extern void wg(std.g* p0);
+	public unsafe static extern void wg(std.wstring* p0);
 
 	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
@@ -136,7 +136,7 @@ internal unsafe partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public unsafe static extern std.f* wd(std.f* p0, sbyte* p1);
+	public unsafe static extern std.@string* wd(std.@string* p0, sbyte* p1);
 
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
@@ -181,7 +181,7 @@ internal unsafe partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public unsafe static extern std.g* wf(std.g* p0, char* p1);
+	public unsafe static extern std.wstring* wf(std.wstring* p0, char* p1);
 
 	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
@@ -346,7 +346,7 @@ internal unsafe partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public unsafe static extern char* wm(std.g* p0);
+	public unsafe static extern char* wm(std.wstring* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[DllImport("ioImageMgr.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
@@ -487,9 +487,9 @@ internal unsafe partial class Module1
 	internal unsafe static CColorChannel* gb(CColorChannel* t, CColorChannel* rhd)
 	{
 		*(int*)t = *(int*)rhd;
-		we((std.g*)((IntPtr)t + 4), (std.g*)((IntPtr)rhd + 4));
-		we((std.g*)((IntPtr)t + 32), (std.g*)((IntPtr)rhd + 32));
-		we((std.g*)((IntPtr)t + 60), (std.g*)((IntPtr)rhd + 60));
+		we((std.wstring*)((IntPtr)t + 4), (std.wstring*)((IntPtr)rhd + 4));
+		we((std.wstring*)((IntPtr)t + 32), (std.wstring*)((IntPtr)rhd + 32));
+		we((std.wstring*)((IntPtr)t + 60), (std.wstring*)((IntPtr)rhd + 60));
 		*(int*)((IntPtr)t + 88) = *(int*)((IntPtr)rhd + 88);
 		*(byte*)((IntPtr)t + 92) = *(byte*)((IntPtr)rhd + 92);
 		*(byte*)((IntPtr)t + 93) = *(byte*)((IntPtr)rhd + 93);
@@ -501,19 +501,19 @@ internal unsafe partial class Module1
 		return *(EGAMSFilter*)t;
 	}
 
-	internal unsafe static std.g* gd(CColorChannel* t)
+	internal unsafe static std.wstring* gd(CColorChannel* t)
 	{
-		return (std.g*)((IntPtr)t + 4);
+		return (std.wstring*)((IntPtr)t + 4);
 	}
 
-	internal unsafe static std.g* ge(CColorChannel* t)
+	internal unsafe static std.wstring* ge(CColorChannel* t)
 	{
-		return (std.g*)((IntPtr)t + 32);
+		return (std.wstring*)((IntPtr)t + 32);
 	}
 
-	internal unsafe static std.g* gf(CColorChannel* t)
+	internal unsafe static std.wstring* gf(CColorChannel* t)
 	{
-		return (std.g*)((IntPtr)t + 60);
+		return (std.wstring*)((IntPtr)t + 60);
 	}
 
 	internal unsafe static EColorType gg(CColorChannel* t)
@@ -545,12 +545,12 @@ internal unsafe partial class Module1
 		*(int*)((IntPtr)t + 4) = *(int*)((IntPtr)rhd + 4);
 		*(int*)((IntPtr)t + 8) = *(int*)((IntPtr)rhd + 8);
 		*((double*)((IntPtr)t + 16)) = *((double*)((IntPtr)rhd + 16));
-		we((std.g*)((IntPtr)t + 24), (std.g*)((IntPtr)rhd + 24));
-		we((std.g*)((IntPtr)t + 52), (std.g*)((IntPtr)rhd + 52));
-		we((std.g*)((IntPtr)t + 80), (std.g*)((IntPtr)rhd + 80));
-		we((std.g*)((IntPtr)t + 108), (std.g*)((IntPtr)rhd + 108));
-		we((std.g*)((IntPtr)t + 136), (std.g*)((IntPtr)rhd + 136));
-		we((std.g*)((IntPtr)t + 164), (std.g*)((IntPtr)rhd + 164));
+		we((std.wstring*)((IntPtr)t + 24), (std.wstring*)((IntPtr)rhd + 24));
+		we((std.wstring*)((IntPtr)t + 52), (std.wstring*)((IntPtr)rhd + 52));
+		we((std.wstring*)((IntPtr)t + 80), (std.wstring*)((IntPtr)rhd + 80));
+		we((std.wstring*)((IntPtr)t + 108), (std.wstring*)((IntPtr)rhd + 108));
+		we((std.wstring*)((IntPtr)t + 136), (std.wstring*)((IntPtr)rhd + 136));
+		we((std.wstring*)((IntPtr)t + 164), (std.wstring*)((IntPtr)rhd + 164));
 		*((double*)((IntPtr)t + 192)) = *((double*)((IntPtr)rhd + 192));
 		*((double*)((IntPtr)t + 200)) = *((double*)((IntPtr)rhd + 200));
 		return t;
@@ -589,34 +589,34 @@ internal unsafe partial class Module1
 		return *((double*)((IntPtr)t + 16));
 	}
 
-	internal unsafe static std.g* gs(CDateTimeSettings* t)
+	internal unsafe static std.wstring* gs(CDateTimeSettings* t)
 	{
-		return (std.g*)((IntPtr)t + 24);
+		return (std.wstring*)((IntPtr)t + 24);
 	}
 
-	internal unsafe static std.g* gt(CDateTimeSettings* t)
+	internal unsafe static std.wstring* gt(CDateTimeSettings* t)
 	{
-		return (std.g*)((IntPtr)t + 52);
+		return (std.wstring*)((IntPtr)t + 52);
 	}
 
-	internal unsafe static std.g* gu(CDateTimeSettings* t)
+	internal unsafe static std.wstring* gu(CDateTimeSettings* t)
 	{
-		return (std.g*)((IntPtr)t + 80);
+		return (std.wstring*)((IntPtr)t + 80);
 	}
 
-	internal unsafe static std.g* gv(CDateTimeSettings* t)
+	internal unsafe static std.wstring* gv(CDateTimeSettings* t)
 	{
-		return (std.g*)((IntPtr)t + 108);
+		return (std.wstring*)((IntPtr)t + 108);
 	}
 
-	internal unsafe static std.g* gw(CDateTimeSettings* t)
+	internal unsafe static std.wstring* gw(CDateTimeSettings* t)
 	{
-		return (std.g*)((IntPtr)t + 136);
+		return (std.wstring*)((IntPtr)t + 136);
 	}
 
-	internal unsafe static std.g* gx(CDateTimeSettings* t)
+	internal unsafe static std.wstring* gx(CDateTimeSettings* t)
 	{
-		return (std.g*)((IntPtr)t + 164);
+		return (std.wstring*)((IntPtr)t + 164);
 	}
 
 	internal unsafe static double gy(CDateTimeSettings* t)
@@ -807,7 +807,7 @@ internal unsafe partial class Module1
 
 	internal unsafe static void im(CObjLens* t)
 	{
-		wg((std.g*)t);
+		wg((std.wstring*)t);
 	}
 
 	internal unsafe static CRGBCorrection* iv(CGarnetHead.CImpl* t, CRGBCorrection* result)
@@ -887,7 +887,7 @@ internal unsafe partial class Module1
 	/// Vector release: begin, end and capacity sit at offsets 4, 8 and 12. All three are zeroed so
 	/// a second release is harmless.
 	/// </summary>
-	internal unsafe static void kx(std.aq* t)
+	internal unsafe static void kx(std.vector<double>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		if (begin != 0)
@@ -907,7 +907,7 @@ internal unsafe partial class Module1
 		*(int*)t = 0;
 	}
 
-	internal unsafe static void la(std.ak* t)
+	internal unsafe static void la(std.vector<CGACAMAESpeed>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		if (begin != 0)
@@ -919,7 +919,7 @@ internal unsafe partial class Module1
 		*(int*)((IntPtr)t + 12) = 0;
 	}
 
-	internal unsafe static void ld(std.al* t)
+	internal unsafe static void ld(std.vector<EGACAMExpAdjust>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		if (begin != 0)
@@ -931,12 +931,12 @@ internal unsafe partial class Module1
 		*(int*)((IntPtr)t + 12) = 0;
 	}
 
-	internal unsafe static void lf(std.am* t)
+	internal unsafe static void lf(std.vector<CObjLens>* t)
 	{
 		mg(t);
 	}
 
-	internal unsafe static void li(std.an* t)
+	internal unsafe static void li(std.vector<CPosition>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		if (begin != 0)
@@ -952,13 +952,13 @@ internal unsafe partial class Module1
 	/// Channel elements own strings, so each is destroyed through pd before the block is freed; a
 	/// plain delete would leak them.
 	/// </summary>
-	internal unsafe static void ll(std.ao* t)
+	internal unsafe static void ll(std.vector<CColorChannel>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		if (begin != 0)
 		{
 			std._Nonscalar_ptr_iterator_tag iteratorTag = default(std._Nonscalar_ptr_iterator_tag);
-			pd((CColorChannel*)begin, (CColorChannel*)(*(int*)((IntPtr)t + 8)), (std.ay*)t, iteratorTag);
+			pd((CColorChannel*)begin, (CColorChannel*)(*(int*)((IntPtr)t + 8)), (std.allocator<CColorChannel>*)t, iteratorTag);
 			delete((void*)(*(int*)((IntPtr)t + 4)));
 		}
 		*(int*)((IntPtr)t + 4) = 0;
@@ -966,7 +966,7 @@ internal unsafe partial class Module1
 		*(int*)((IntPtr)t + 12) = 0;
 	}
 
-	internal unsafe static void lo(std.ap* t)
+	internal unsafe static void lo(std.vector<EGACAMAEMode>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		if (begin != 0)
@@ -982,7 +982,7 @@ internal unsafe partial class Module1
 	/// The count is (end - begin) / 8, because elements are doubles; an unallocated vector reports
 	/// 0.
 	/// </summary>
-	internal unsafe static uint lq(std.aq* t)
+	internal unsafe static uint lq(std.vector<double>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		uint result;
@@ -1002,7 +1002,7 @@ internal unsafe partial class Module1
 	/// overflow 32 bits (the limit times 8 is about 4 GiB), so my is called first.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool lr(std.aq* t, uint _Capacity)
+	internal unsafe static bool lr(std.vector<double>* t, uint _Capacity)
 	{
 		*(int*)((IntPtr)t + 4) = 0;
 		*(int*)((IntPtr)t + 8) = 0;
@@ -1018,7 +1018,7 @@ internal unsafe partial class Module1
 			{
 				my();
 			}
-			double* ptr = na((std.at*)t, _Capacity);
+			double* ptr = na((std.allocator<double>*)t, _Capacity);
 			*(int*)((IntPtr)t + 4) = (int)ptr;
 			*(int*)((IntPtr)t + 8) = (int)ptr;
 			*(int*)((IntPtr)t + 12) = (int)_Capacity * 8 + (int)ptr;
@@ -1027,7 +1027,7 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static void ls(std.aq* t)
+	internal unsafe static void ls(std.vector<double>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		if (begin != 0)
@@ -1043,7 +1043,7 @@ internal unsafe partial class Module1
 	/// Fills _Count copies of *_Val and returns the end of the filled range. A count of zero writes
 	/// nothing and returns _Ptr.
 	/// </summary>
-	internal unsafe static double* lt(std.aq* t, double* _Ptr, uint _Count, double* _Val)
+	internal unsafe static double* lt(std.vector<double>* t, double* _Ptr, uint _Count, double* _Val)
 	{
 		double* ptr = _Ptr;
 		uint remaining = _Count;
@@ -1061,7 +1061,7 @@ internal unsafe partial class Module1
 		return (double*)((int)(_Count * 8u) + (nint)_Ptr);
 	}
 
-	internal unsafe static uint lu(std.ak* t)
+	internal unsafe static uint lu(std.vector<CGACAMAESpeed>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		uint result;
@@ -1077,7 +1077,7 @@ internal unsafe partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool lw(std.ak* t, uint _Capacity)
+	internal unsafe static bool lw(std.vector<CGACAMAESpeed>* t, uint _Capacity)
 	{
 		*(int*)((IntPtr)t + 4) = 0;
 		*(int*)((IntPtr)t + 8) = 0;
@@ -1094,7 +1094,7 @@ internal unsafe partial class Module1
 			{
 				nc();
 			}
-			CGACAMAESpeed* ptr = ne((std.au*)t, _Capacity);
+			CGACAMAESpeed* ptr = ne((std.allocator<CGACAMAESpeed>*)t, _Capacity);
 			*(int*)((IntPtr)t + 4) = (int)ptr;
 			*(int*)((IntPtr)t + 8) = (int)ptr;
 			*(int*)((IntPtr)t + 12) = (int)_Capacity * 8 + (int)ptr;
@@ -1103,7 +1103,7 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static void lx(std.ak* t)
+	internal unsafe static void lx(std.vector<CGACAMAESpeed>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		if (begin != 0)
@@ -1115,7 +1115,7 @@ internal unsafe partial class Module1
 		*(int*)((IntPtr)t + 12) = 0;
 	}
 
-	internal unsafe static uint lz(std.al* t)
+	internal unsafe static uint lz(std.vector<EGACAMExpAdjust>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		uint result;
@@ -1131,7 +1131,7 @@ internal unsafe partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool mb(std.al* t, uint _Capacity)
+	internal unsafe static bool mb(std.vector<EGACAMExpAdjust>* t, uint _Capacity)
 	{
 		*(int*)((IntPtr)t + 4) = 0;
 		*(int*)((IntPtr)t + 8) = 0;
@@ -1148,7 +1148,7 @@ internal unsafe partial class Module1
 			{
 				ng();
 			}
-			EGACAMExpAdjust* ptr = ni((std.av*)t, _Capacity);
+			EGACAMExpAdjust* ptr = ni((std.allocator<EGACAMExpAdjust>*)t, _Capacity);
 			*(int*)((IntPtr)t + 4) = (int)ptr;
 			*(int*)((IntPtr)t + 8) = (int)ptr;
 			*(int*)((IntPtr)t + 12) = (int)_Capacity * 4 + (int)ptr;
@@ -1157,7 +1157,7 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static void mc(std.al* t)
+	internal unsafe static void mc(std.vector<EGACAMExpAdjust>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		if (begin != 0)
@@ -1172,7 +1172,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Lens elements are 48 bytes, so the count uses a division rather than a shift.
 	/// </summary>
-	internal unsafe static uint me(std.am* t)
+	internal unsafe static uint me(std.vector<CObjLens>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		uint result;
@@ -1191,7 +1191,7 @@ internal unsafe partial class Module1
 	/// Each lens starts with a string at offset 0, which must be destroyed before the block is
 	/// freed.
 	/// </summary>
-	internal unsafe static void mg(std.am* t)
+	internal unsafe static void mg(std.vector<CObjLens>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		if (begin != 0)
@@ -1200,7 +1200,7 @@ internal unsafe partial class Module1
 			CObjLens* current;
 			for (current = (CObjLens*)begin; current != end; current = (CObjLens*)((IntPtr)current + 48))
 			{
-				wg((std.g*)current);
+				wg((std.wstring*)current);
 			}
 			delete((void*)(*(int*)((IntPtr)t + 4)));
 		}
@@ -1209,7 +1209,7 @@ internal unsafe partial class Module1
 		*(int*)((IntPtr)t + 12) = 0;
 	}
 
-	internal unsafe static uint mi(std.an* t)
+	internal unsafe static uint mi(std.vector<CPosition>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		uint result;
@@ -1225,7 +1225,7 @@ internal unsafe partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool mk(std.an* t, uint _Capacity)
+	internal unsafe static bool mk(std.vector<CPosition>* t, uint _Capacity)
 	{
 		*(int*)((IntPtr)t + 4) = 0;
 		*(int*)((IntPtr)t + 8) = 0;
@@ -1242,7 +1242,7 @@ internal unsafe partial class Module1
 			{
 				np();
 			}
-			CPosition* ptr = nr((std.ax*)t, _Capacity);
+			CPosition* ptr = nr((std.allocator<CPosition>*)t, _Capacity);
 			*(int*)((IntPtr)t + 4) = (int)ptr;
 			*(int*)((IntPtr)t + 8) = (int)ptr;
 			*(int*)((IntPtr)t + 12) = (int)_Capacity * 16 + (int)ptr;
@@ -1251,7 +1251,7 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static void ml(std.an* t)
+	internal unsafe static void ml(std.vector<CPosition>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		if (begin != 0)
@@ -1263,7 +1263,7 @@ internal unsafe partial class Module1
 		*(int*)((IntPtr)t + 12) = 0;
 	}
 
-	internal unsafe static uint mn(std.ao* t)
+	internal unsafe static uint mn(std.vector<CColorChannel>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		uint result;
@@ -1280,7 +1280,7 @@ internal unsafe partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool mp(std.ao* t, uint _Capacity)
+	internal unsafe static bool mp(std.vector<CColorChannel>* t, uint _Capacity)
 	{
 		*(int*)((IntPtr)t + 4) = 0;
 		*(int*)((IntPtr)t + 8) = 0;
@@ -1298,7 +1298,7 @@ internal unsafe partial class Module1
 			{
 				nu();
 			}
-			CColorChannel* ptr = nw((std.ay*)t, _Capacity);
+			CColorChannel* ptr = nw((std.allocator<CColorChannel>*)t, _Capacity);
 			*(int*)((IntPtr)t + 4) = (int)ptr;
 			*(int*)((IntPtr)t + 8) = (int)ptr;
 			*(int*)((IntPtr)t + 12) = (int)_Capacity * 96 + (int)ptr;
@@ -1307,13 +1307,13 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static void mq(std.ao* t)
+	internal unsafe static void mq(std.vector<CColorChannel>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		if (begin != 0)
 		{
 			std._Nonscalar_ptr_iterator_tag iteratorTag = default(std._Nonscalar_ptr_iterator_tag);
-			pd((CColorChannel*)begin, (CColorChannel*)(*(int*)((IntPtr)t + 8)), (std.ay*)t, iteratorTag);
+			pd((CColorChannel*)begin, (CColorChannel*)(*(int*)((IntPtr)t + 8)), (std.allocator<CColorChannel>*)t, iteratorTag);
 			delete((void*)(*(int*)((IntPtr)t + 4)));
 		}
 		*(int*)((IntPtr)t + 4) = 0;
@@ -1321,7 +1321,7 @@ internal unsafe partial class Module1
 		*(int*)((IntPtr)t + 12) = 0;
 	}
 
-	internal unsafe static uint ms(std.ap* t)
+	internal unsafe static uint ms(std.vector<EGACAMAEMode>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		uint result;
@@ -1337,7 +1337,7 @@ internal unsafe partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool mu(std.ap* t, uint _Capacity)
+	internal unsafe static bool mu(std.vector<EGACAMAEMode>* t, uint _Capacity)
 	{
 		*(int*)((IntPtr)t + 4) = 0;
 		*(int*)((IntPtr)t + 8) = 0;
@@ -1353,7 +1353,7 @@ internal unsafe partial class Module1
 			{
 				ny();
 			}
-			EGACAMAEMode* ptr = oa((std.az*)t, _Capacity);
+			EGACAMAEMode* ptr = oa((std.allocator<EGACAMAEMode>*)t, _Capacity);
 			*(int*)((IntPtr)t + 4) = (int)ptr;
 			*(int*)((IntPtr)t + 8) = (int)ptr;
 			*(int*)((IntPtr)t + 12) = (int)_Capacity * 4 + (int)ptr;
@@ -1362,7 +1362,7 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static void mv(std.ap* t)
+	internal unsafe static void mv(std.vector<EGACAMAEMode>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		if (begin != 0)
@@ -1374,52 +1374,52 @@ internal unsafe partial class Module1
 		*(int*)((IntPtr)t + 12) = 0;
 	}
 
-	internal unsafe static void mz(std.at* t, double* _Ptr, uint __unnamed001)
+	internal unsafe static void mz(std.allocator<double>* t, double* _Ptr, uint __unnamed001)
 	{
 		delete(_Ptr);
 	}
 
-	internal unsafe static void nd(std.au* t, CGACAMAESpeed* _Ptr, uint __unnamed001)
+	internal unsafe static void nd(std.allocator<CGACAMAESpeed>* t, CGACAMAESpeed* _Ptr, uint __unnamed001)
 	{
 		delete(_Ptr);
 	}
 
-	internal unsafe static void nh(std.av* t, EGACAMExpAdjust* _Ptr, uint __unnamed001)
+	internal unsafe static void nh(std.allocator<EGACAMExpAdjust>* t, EGACAMExpAdjust* _Ptr, uint __unnamed001)
 	{
 		delete(_Ptr);
 	}
 
-	internal unsafe static void nj(std.am* t, CObjLens* _First, CObjLens* _Last)
+	internal unsafe static void nj(std.vector<CObjLens>* t, CObjLens* _First, CObjLens* _Last)
 	{
 		CObjLens* ptr;
 		for (ptr = _First; ptr != _Last; ptr = (CObjLens*)((IntPtr)ptr + 48))
 		{
-			wg((std.g*)ptr);
+			wg((std.wstring*)ptr);
 		}
 	}
 
-	internal unsafe static void nm(std.aw* t, CObjLens* _Ptr, uint __unnamed001)
+	internal unsafe static void nm(std.allocator<CObjLens>* t, CObjLens* _Ptr, uint __unnamed001)
 	{
 		delete(_Ptr);
 	}
 
-	internal unsafe static void nq(std.ax* t, CPosition* _Ptr, uint __unnamed001)
+	internal unsafe static void nq(std.allocator<CPosition>* t, CPosition* _Ptr, uint __unnamed001)
 	{
 		delete(_Ptr);
 	}
 
-	internal unsafe static void ns(std.ao* t, CColorChannel* _First, CColorChannel* _Last)
+	internal unsafe static void ns(std.vector<CColorChannel>* t, CColorChannel* _First, CColorChannel* _Last)
 	{
 		std._Nonscalar_ptr_iterator_tag iteratorTag = default(std._Nonscalar_ptr_iterator_tag);
-		pd(_First, _Last, (std.ay*)t, iteratorTag);
+		pd(_First, _Last, (std.allocator<CColorChannel>*)t, iteratorTag);
 	}
 
-	internal unsafe static void nv(std.ay* t, CColorChannel* _Ptr, uint __unnamed001)
+	internal unsafe static void nv(std.allocator<CColorChannel>* t, CColorChannel* _Ptr, uint __unnamed001)
 	{
 		delete(_Ptr);
 	}
 
-	internal unsafe static void nz(std.az* t, EGACAMAEMode* _Ptr, uint __unnamed001)
+	internal unsafe static void nz(std.allocator<EGACAMAEMode>* t, EGACAMAEMode* _Ptr, uint __unnamed001)
 	{
 		delete(_Ptr);
 	}
@@ -1428,7 +1428,7 @@ internal unsafe partial class Module1
 	/// Copies a range of doubles with memmove_s, so overlapping ranges still copy correctly.
 	/// Returns the end of the destination.
 	/// </summary>
-	internal unsafe static double* oh(std.aq* t, double* _First, double* _Last, double* _Ptr)
+	internal unsafe static double* oh(std.vector<double>* t, double* _First, double* _Last, double* _Ptr)
 	{
 		uint count = (uint)(int)((nint)_Last - (nint)_First >> 3);
 		int byteCount = (int)count * 8;
@@ -1539,7 +1539,7 @@ internal unsafe partial class Module1
 	/// Placement construction. If rf throws, the no-op placement delete runs, so the caller's
 	/// storage is never freed here.
 	/// </summary>
-	internal unsafe static void pe(std.aw* t, CObjLens* _Ptr, CObjLens* _Val)
+	internal unsafe static void pe(std.allocator<CObjLens>* t, CObjLens* _Ptr, CObjLens* _Val)
 	{
 		CObjLens* target = _Ptr;
 		void* place = _Ptr;
@@ -1565,7 +1565,7 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal unsafe static void pf(std.ay* t, CColorChannel* _Ptr, CColorChannel* _Val)
+	internal unsafe static void pf(std.allocator<CColorChannel>* t, CColorChannel* _Ptr, CColorChannel* _Val)
 	{
 		CColorChannel* target = _Ptr;
 		void* place = _Ptr;
@@ -1631,7 +1631,7 @@ internal unsafe partial class Module1
 
 	internal unsafe static sbyte* py(std.logic_error* t)
 	{
-		return wc((std.f*)((IntPtr)t + 12));
+		return wc((std.@string*)((IntPtr)t + 12));
 	}
 
 	internal unsafe static CZStackAcquisition* qf(CZStackAcquisition* t, CZStackAcquisition* _Right)
@@ -1764,7 +1764,7 @@ internal unsafe partial class Module1
 
 	internal unsafe static CObjLens* rg(CObjLens* t, CObjLens* rhd)
 	{
-		we((std.g*)t, (std.g*)rhd);
+		we((std.wstring*)t, (std.wstring*)rhd);
 		*((double*)((IntPtr)t + 32)) = *((double*)((IntPtr)rhd + 32));
 		*(int*)((IntPtr)t + 40) = *(int*)((IntPtr)rhd + 40);
 		*(byte*)((IntPtr)t + 44) = *(byte*)((IntPtr)rhd + 44);
@@ -1772,9 +1772,9 @@ internal unsafe partial class Module1
 		return t;
 	}
 
-	internal unsafe static std.g* rh(CObjLens* t)
+	internal unsafe static std.wstring* rh(CObjLens* t)
 	{
-		return (std.g*)t;
+		return (std.wstring*)t;
 	}
 
 	internal unsafe static double ri(CObjLens* t)
@@ -1861,25 +1861,25 @@ internal unsafe partial class Module1
 	internal unsafe static CScaleSettings* ru(CScaleSettings* t, CScaleSettings* rhd)
 	{
 		*(int*)t = *(int*)rhd;
-		we((std.g*)((IntPtr)t + 4), (std.g*)((IntPtr)rhd + 4));
+		we((std.wstring*)((IntPtr)t + 4), (std.wstring*)((IntPtr)rhd + 4));
 		*(int*)((IntPtr)t + 32) = *(int*)((IntPtr)rhd + 32);
-		we((std.g*)((IntPtr)t + 36), (std.g*)((IntPtr)rhd + 36));
-		we((std.g*)((IntPtr)t + 64), (std.g*)((IntPtr)rhd + 64));
-		we((std.g*)((IntPtr)t + 92), (std.g*)((IntPtr)rhd + 92));
+		we((std.wstring*)((IntPtr)t + 36), (std.wstring*)((IntPtr)rhd + 36));
+		we((std.wstring*)((IntPtr)t + 64), (std.wstring*)((IntPtr)rhd + 64));
+		we((std.wstring*)((IntPtr)t + 92), (std.wstring*)((IntPtr)rhd + 92));
 		*((double*)((IntPtr)t + 120)) = *((double*)((IntPtr)rhd + 120));
-		sw((std.aq*)((IntPtr)t + 128), (std.aq*)((IntPtr)rhd + 128));
-		we((std.g*)((IntPtr)t + 144), (std.g*)((IntPtr)rhd + 144));
+		sw((std.vector<double>*)((IntPtr)t + 128), (std.vector<double>*)((IntPtr)rhd + 128));
+		we((std.wstring*)((IntPtr)t + 144), (std.wstring*)((IntPtr)rhd + 144));
 		*((double*)((IntPtr)t + 176)) = *((double*)((IntPtr)rhd + 176));
 		*((double*)((IntPtr)t + 184)) = *((double*)((IntPtr)rhd + 184));
-		we((std.g*)((IntPtr)t + 192), (std.g*)((IntPtr)rhd + 192));
+		we((std.wstring*)((IntPtr)t + 192), (std.wstring*)((IntPtr)rhd + 192));
 		*(byte*)((IntPtr)t + 220) = *(byte*)((IntPtr)rhd + 220);
 		*(byte*)((IntPtr)t + 221) = *(byte*)((IntPtr)rhd + 221);
 		*((double*)((IntPtr)t + 224)) = *((double*)((IntPtr)rhd + 224));
 		*((double*)((IntPtr)t + 232)) = *((double*)((IntPtr)rhd + 232));
 		*((double*)((IntPtr)t + 240)) = *((double*)((IntPtr)rhd + 240));
 		*((double*)((IntPtr)t + 248)) = *((double*)((IntPtr)rhd + 248));
-		we((std.g*)((IntPtr)t + 256), (std.g*)((IntPtr)rhd + 256));
-		we((std.g*)((IntPtr)t + 284), (std.g*)((IntPtr)rhd + 284));
+		we((std.wstring*)((IntPtr)t + 256), (std.wstring*)((IntPtr)rhd + 256));
+		we((std.wstring*)((IntPtr)t + 284), (std.wstring*)((IntPtr)rhd + 284));
 		*((double*)((IntPtr)t + 312)) = *((double*)((IntPtr)rhd + 312));
 		*((double*)((IntPtr)t + 320)) = *((double*)((IntPtr)rhd + 320));
 		*((double*)((IntPtr)t + 328)) = *((double*)((IntPtr)rhd + 328));
@@ -1894,9 +1894,9 @@ internal unsafe partial class Module1
 		return *(EScaleStyles*)t;
 	}
 
-	internal unsafe static std.g* rw(CScaleSettings* t)
+	internal unsafe static std.wstring* rw(CScaleSettings* t)
 	{
-		return (std.g*)((IntPtr)t + 4);
+		return (std.wstring*)((IntPtr)t + 4);
 	}
 
 	internal unsafe static EScalePositions rx(CScaleSettings* t)
@@ -1904,19 +1904,19 @@ internal unsafe partial class Module1
 		return *(EScalePositions*)((IntPtr)t + 32);
 	}
 
-	internal unsafe static std.g* ry(CScaleSettings* t)
+	internal unsafe static std.wstring* ry(CScaleSettings* t)
 	{
-		return (std.g*)((IntPtr)t + 36);
+		return (std.wstring*)((IntPtr)t + 36);
 	}
 
-	internal unsafe static std.g* rz(CScaleSettings* t)
+	internal unsafe static std.wstring* rz(CScaleSettings* t)
 	{
-		return (std.g*)((IntPtr)t + 64);
+		return (std.wstring*)((IntPtr)t + 64);
 	}
 
-	internal unsafe static std.g* sa(CScaleSettings* t)
+	internal unsafe static std.wstring* sa(CScaleSettings* t)
 	{
-		return (std.g*)((IntPtr)t + 92);
+		return (std.wstring*)((IntPtr)t + 92);
 	}
 
 	internal unsafe static double sb(CScaleSettings* t)
@@ -1924,14 +1924,14 @@ internal unsafe partial class Module1
 		return *((double*)((IntPtr)t + 120));
 	}
 
-	internal unsafe static std.aq* sc(CScaleSettings* t)
+	internal unsafe static std.vector<double>* sc(CScaleSettings* t)
 	{
-		return (std.aq*)((IntPtr)t + 128);
+		return (std.vector<double>*)((IntPtr)t + 128);
 	}
 
-	internal unsafe static std.g* sd(CScaleSettings* t)
+	internal unsafe static std.wstring* sd(CScaleSettings* t)
 	{
-		return (std.g*)((IntPtr)t + 144);
+		return (std.wstring*)((IntPtr)t + 144);
 	}
 
 	internal unsafe static double se(CScaleSettings* t)
@@ -1944,9 +1944,9 @@ internal unsafe partial class Module1
 		return *((double*)((IntPtr)t + 184));
 	}
 
-	internal unsafe static std.g* sg(CScaleSettings* t)
+	internal unsafe static std.wstring* sg(CScaleSettings* t)
 	{
-		return (std.g*)((IntPtr)t + 192);
+		return (std.wstring*)((IntPtr)t + 192);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -1981,14 +1981,14 @@ internal unsafe partial class Module1
 		return *((double*)((IntPtr)t + 248));
 	}
 
-	internal unsafe static std.g* sn(CScaleSettings* t)
+	internal unsafe static std.wstring* sn(CScaleSettings* t)
 	{
-		return (std.g*)((IntPtr)t + 256);
+		return (std.wstring*)((IntPtr)t + 256);
 	}
 
-	internal unsafe static std.g* so(CScaleSettings* t)
+	internal unsafe static std.wstring* so(CScaleSettings* t)
 	{
-		return (std.g*)((IntPtr)t + 284);
+		return (std.wstring*)((IntPtr)t + 284);
 	}
 
 	internal unsafe static double sp(CScaleSettings* t)
@@ -2027,7 +2027,7 @@ internal unsafe partial class Module1
 	/// Vector assignment. Self-assignment is skipped. When the source is empty, the target is
 	/// cleared and no buffer is allocated.
 	/// </summary>
-	internal unsafe static std.aq* sw(std.aq* t, std.aq* _Right)
+	internal unsafe static std.vector<double>* sw(std.vector<double>* t, std.vector<double>* _Right)
 	{
 		if (t != _Right)
 		{
@@ -2128,7 +2128,7 @@ internal unsafe partial class Module1
 		return (double*)end;
 	}
 
-	internal unsafe static double* tb(std.aq* t, double* _First, double* _Last, double* _Ptr)
+	internal unsafe static double* tb(std.vector<double>* t, double* _First, double* _Last, double* _Ptr)
 	{
 		uint count = (uint)(int)((nint)_Last - (nint)_First >> 3);
 		int byteCount = (int)count * 8;

@@ -79,26 +79,13 @@ internal enum EScalePositions { }
 
 namespace std
 {
-	[StructLayout(LayoutKind.Sequential, Size = 28)] internal struct g { }
-	[StructLayout(LayoutKind.Sequential, Size = 28)] internal struct f { }
+	[StructLayout(LayoutKind.Sequential, Size = 28)] internal struct wstring { }
+	[StructLayout(LayoutKind.Sequential, Size = 28)] internal struct @string { }
 	[StructLayout(LayoutKind.Sequential, Size = 12)] internal struct exception { }
 	[StructLayout(LayoutKind.Sequential, Size = 40)] internal struct logic_error { }
-	// Vectors: begin, end and capacity at 4, 8 and 12.
-	[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct ak { }
-	[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct al { }
-	[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct am { }
-	[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct an { }
-	[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct ao { }
-	[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct ap { }
-	[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct aq { }
-	// Allocators.
-	[StructLayout(LayoutKind.Sequential, Size = 1)] internal struct at { }
-	[StructLayout(LayoutKind.Sequential, Size = 1)] internal struct au { }
-	[StructLayout(LayoutKind.Sequential, Size = 1)] internal struct av { }
-	[StructLayout(LayoutKind.Sequential, Size = 1)] internal struct aw { }
-	[StructLayout(LayoutKind.Sequential, Size = 1)] internal struct ax { }
-	[StructLayout(LayoutKind.Sequential, Size = 1)] internal struct ay { }
-	[StructLayout(LayoutKind.Sequential, Size = 1)] internal struct az { }
+	// Begin, end and capacity at 4, 8 and 12.
+	[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct vector<T> { }
+	[StructLayout(LayoutKind.Sequential, Size = 1)] internal struct allocator<T> { }
 	[StructLayout(LayoutKind.Sequential, Size = 1)] internal struct _Nonscalar_ptr_iterator_tag { }
 	// Iterators.
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct z { }
@@ -109,7 +96,7 @@ namespace std
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct ba { }
 }
 
-namespace b
+namespace CrtImplementationDetails
 {
 	internal class Progress
 	{

@@ -8,7 +8,7 @@ internal static unsafe class Native
 		return (T*)Module1.@new(size);
 	}
 
-	internal static std.g* Text(std.g* s, string text)
+	internal static std.wstring* Text(std.wstring* s, string text)
 	{
 		fixed (char* p = text)
 		{
@@ -16,7 +16,7 @@ internal static unsafe class Native
 		}
 	}
 
-	internal static string Read(std.g* s)
+	internal static string Read(std.wstring* s)
 	{
 		return new string(Module1.wm(s));
 	}

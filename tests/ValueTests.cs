@@ -124,7 +124,7 @@ public unsafe class ValueTests
 		std.logic_error* error = Native.New<std.logic_error>(40u);
 		fixed (byte* text = Encoding.ASCII.GetBytes("invalid vector<T> subscript\0"))
 		{
-			Module1.wd((std.f*)((IntPtr)error + 12), (sbyte*)text);
+			Module1.wd((std.@string*)((IntPtr)error + 12), (sbyte*)text);
 		}
 		Assert.Equal("invalid vector<T> subscript", new string(Module1.py(error)));
 	}

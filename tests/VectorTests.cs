@@ -4,9 +4,9 @@ using Xunit;
 public unsafe class VectorTests
 {
 	// A vector of doubles holding the values given, with room for capacity of them.
-	private static std.aq* Doubles(uint capacity, params double[] values)
+	private static std.vector<double>* Doubles(uint capacity, params double[] values)
 	{
-		std.aq* vector = Native.New<std.aq>(16u);
+		std.vector<double>* vector = Native.New<std.vector<double>>(16u);
 		Module1.lr(vector, capacity);
 		double* end = (double*)*(int*)((IntPtr)vector + 4);
 		foreach (double value in values)
@@ -18,7 +18,7 @@ public unsafe class VectorTests
 		return vector;
 	}
 
-	private static double[] Values(std.aq* vector)
+	private static double[] Values(std.vector<double>* vector)
 	{
 		double[] values = new double[Module1.lq(vector)];
 		for (int i = 0; i < values.Length; i++)
@@ -31,7 +31,7 @@ public unsafe class VectorTests
 	[Fact]
 	public void ReserveFillAndSize()
 	{
-		std.aq* vector = Native.New<std.aq>(16u);
+		std.vector<double>* vector = Native.New<std.vector<double>>(16u);
 		Assert.Equal(0u, Module1.lq(vector));
 		Assert.True(Module1.lr(vector, 4u));
 		double value = 2.5;
@@ -44,7 +44,7 @@ public unsafe class VectorTests
 	[Fact]
 	public void ReserveOfNothingOrPastTheLimit()
 	{
-		std.aq* vector = Doubles(2u, 1.0);
+		std.vector<double>* vector = Doubles(2u, 1.0);
 		Assert.False(Module1.lr(vector, 0u));
 		Assert.Equal(0, *(int*)((IntPtr)vector + 4));
 		Assert.Equal("vector<T> too long", Assert.Throws<OverflowException>(() => Module1.lr(vector, 536870912u)).Message);
@@ -52,18 +52,18 @@ public unsafe class VectorTests
 		Module1.lr(vector, 536870911u);
 		Assert.Equal(0, *(int*)((IntPtr)vector + 4));
 		Assert.True(Native.New<double>(8u) != null);
-		std.ak* vectors = Native.New<std.ak>(16u);
+		std.vector<CGACAMAESpeed>* vectors = Native.New<std.vector<CGACAMAESpeed>>(16u);
 		Assert.Throws<OverflowException>(() => Module1.lw(vectors, 536870912u));
-		Assert.Throws<OverflowException>(() => Module1.mb((std.al*)vectors, 1073741824u));
-		Assert.Throws<OverflowException>(() => Module1.mk((std.an*)vectors, 268435456u));
-		Assert.Throws<OverflowException>(() => Module1.mp((std.ao*)vectors, 44739243u));
-		Assert.Throws<OverflowException>(() => Module1.mu((std.ap*)vectors, 1073741824u));
+		Assert.Throws<OverflowException>(() => Module1.mb((std.vector<EGACAMExpAdjust>*)vectors, 1073741824u));
+		Assert.Throws<OverflowException>(() => Module1.mk((std.vector<CPosition>*)vectors, 268435456u));
+		Assert.Throws<OverflowException>(() => Module1.mp((std.vector<CColorChannel>*)vectors, 44739243u));
+		Assert.Throws<OverflowException>(() => Module1.mu((std.vector<EGACAMAEMode>*)vectors, 1073741824u));
 	}
 
 	[Fact]
 	public void AssignWithinTheSize()
 	{
-		std.aq* vector = Doubles(3u, 1.0, 2.0, 3.0);
+		std.vector<double>* vector = Doubles(3u, 1.0, 2.0, 3.0);
 		int begin = *(int*)((IntPtr)vector + 4);
 		Module1.sw(vector, Doubles(2u, 8.0, 9.0));
 		Assert.Equal(new[] { 8.0, 9.0 }, Values(vector));
@@ -73,7 +73,7 @@ public unsafe class VectorTests
 	[Fact]
 	public void AssignWithinTheCapacity()
 	{
-		std.aq* vector = Doubles(4u, 1.0);
+		std.vector<double>* vector = Doubles(4u, 1.0);
 		int begin = *(int*)((IntPtr)vector + 4);
 		Module1.sw(vector, Doubles(3u, 7.0, 8.0, 9.0));
 		Assert.Equal(new[] { 7.0, 8.0, 9.0 }, Values(vector));
@@ -83,8 +83,8 @@ public unsafe class VectorTests
 	[Fact]
 	public void AssignPastTheCapacity()
 	{
-		std.aq* vector = Doubles(1u, 1.0);
-		std.aq* source = Doubles(3u, 7.0, 8.0, 9.0);
+		std.vector<double>* vector = Doubles(1u, 1.0);
+		std.vector<double>* source = Doubles(3u, 7.0, 8.0, 9.0);
 		Module1.sw(vector, source);
 		Assert.Equal(new[] { 7.0, 8.0, 9.0 }, Values(vector));
 		Assert.NotEqual(*(int*)((IntPtr)source + 4), *(int*)((IntPtr)vector + 4));
@@ -93,9 +93,9 @@ public unsafe class VectorTests
 	[Fact]
 	public void AssignFromEmptyKeepsTheBuffer()
 	{
-		std.aq* vector = Doubles(2u, 1.0, 2.0);
+		std.vector<double>* vector = Doubles(2u, 1.0, 2.0);
 		int begin = *(int*)((IntPtr)vector + 4);
-		Module1.sw(vector, Native.New<std.aq>(16u));
+		Module1.sw(vector, Native.New<std.vector<double>>(16u));
 		Assert.Equal(0u, Module1.lq(vector));
 		Assert.Equal(begin, *(int*)((IntPtr)vector + 4));
 	}
@@ -130,7 +130,7 @@ public unsafe class VectorTests
 	[Fact]
 	public void ElementCountsAndReleaseOfOwningVectors()
 	{
-		std.ao* channels = Native.New<std.ao>(16u);
+		std.vector<CColorChannel>* channels = Native.New<std.vector<CColorChannel>>(16u);
 		Module1.mp(channels, 3u);
 		CColorChannel* begin = (CColorChannel*)*(int*)((IntPtr)channels + 4);
 		for (int i = 0; i < 2; i++)
@@ -142,9 +142,9 @@ public unsafe class VectorTests
 		Module1.mq(channels);
 		Assert.Equal(0u, Module1.mn(channels));
 
-		std.am* lenses = Native.New<std.am>(16u);
+		std.vector<CObjLens>* lenses = Native.New<std.vector<CObjLens>>(16u);
 		int lens = (int)Module1.@new(144u);
-		Native.Text((std.g*)lens, "lens");
+		Native.Text((std.wstring*)lens, "lens");
 		*(int*)((IntPtr)lenses + 4) = lens;
 		*(int*)((IntPtr)lenses + 8) = lens + 144;
 		Assert.Equal(3u, Module1.me(lenses));
