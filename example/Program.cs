@@ -11,11 +11,11 @@ internal static unsafe class Program
 		CLoadGarnetTIF* loader = (CLoadGarnetTIF*)Module1.@new(100u);
 		fixed (byte* data = record)
 		{
-			Module1.qj(loader, handler, data, (uint)record.Length);
+			Module1.Construct(loader, handler, data, (uint)record.Length);
 		}
-		Console.WriteLine("scale: " + Module1.qq(loader));
+		Console.WriteLine("scale: " + Module1.GetScale(loader));
 		Console.WriteLine("last result: " + Module1.iohGetLastError(handler));
-		Module1.qk(loader);
+		Module1.Destroy(loader);
 		Module1.delete(loader);
 		Module1.free(handler);
 	}

@@ -14,19 +14,19 @@ internal unsafe partial class Module1
 	internal static bool fd;
 
 	[FixedAddressValueType]
-	internal static int fe;
+	internal static int ReferenceCount;
 
 	[FixedAddressValueType]
 	internal static bool fh;
 
 	[FixedAddressValueType]
-	internal static uint fl;
+	internal static uint __exit_list_size;
 
 	[FixedAddressValueType]
-	internal static unsafe void* fm;
+	internal static unsafe void* __onexitbegin_m;
 
 	[FixedAddressValueType]
-	internal static unsafe void* fn;
+	internal static unsafe void* __onexitend_m;
 
 	[FixedAddressValueType]
 	internal static uint __native_dllmain_reason = 0xFFFFFFFFu;
@@ -40,20 +40,20 @@ internal unsafe partial class Module1
 	static Module1()
 	{
 		LanguageSupport languageSupport;
-		vh(&languageSupport);
+		Construct(&languageSupport);
 		try
 		{
-			vg(&languageSupport);
+			Initialize(&languageSupport);
 		}
 		finally
 		{
-			vi(&languageSupport);
+			Destroy(&languageSupport);
 		}
 	}
 
-	internal unsafe static CBlackBalanceSetting* ft(CBlackBalanceSetting* t, CBlackBalanceSetting* rhd)
+	internal unsafe static CBlackBalanceSetting* Assign(CBlackBalanceSetting* t, CBlackBalanceSetting* rhd)
 	{
-		he((CGACAMBalance*)t, hf((CGACAMBalance*)rhd), hg((CGACAMBalance*)rhd), hh((CGACAMBalance*)rhd));
+		Construct((CGACAMBalance*)t, GetRed((CGACAMBalance*)rhd), GetGreen((CGACAMBalance*)rhd), GetBlue((CGACAMBalance*)rhd));
 		*(int*)((IntPtr)t + 24) = *(int*)((IntPtr)rhd + 24);
 		return t;
 	}
@@ -61,7 +61,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Copy constructor: t is raw memory, so the strings are built with wf rather than assigned.
 	/// </summary>
-	internal unsafe static CColorChannel* ga(CColorChannel* t, CColorChannel* rhd)
+	internal unsafe static CColorChannel* Construct(CColorChannel* t, CColorChannel* rhd)
 	{
 		*(int*)t = *(int*)rhd;
 		wf((std.wstring*)((IntPtr)t + 4), (std.wstring*)((IntPtr)rhd + 4));
@@ -76,95 +76,95 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Reads a record's XML into a managed object and returns its new GC handle as an int.
 	/// </summary>
-	internal unsafe static int hr(Type type, void* pData, uint nSize)
+	internal unsafe static int ReadRecord(Type type, void* pData, uint nSize)
 	{
 		object record = new XmlSerializer(type).Deserialize(new UnmanagedMemoryStream((byte*)pData, nSize));
 		return (int)(IntPtr)GCHandle.Alloc(record);
 	}
 
-	internal unsafe static CGarnetAcquisition.CImpl* hs(CGarnetAcquisition.CImpl* t, void* pData, uint nSize)
+	internal unsafe static CGarnetAcquisition.CImpl* Construct(CGarnetAcquisition.CImpl* t, void* pData, uint nSize)
 	{
-		*(int*)t = hr(typeof(GarnetAcquisition), pData, nSize);
+		*(int*)t = ReadRecord(typeof(GarnetAcquisition), pData, nSize);
 		return t;
 	}
 
-	internal unsafe static CGarnetHead.CImpl* ir(CGarnetHead.CImpl* t, void* pData, uint nSize)
+	internal unsafe static CGarnetHead.CImpl* Construct(CGarnetHead.CImpl* t, void* pData, uint nSize)
 	{
-		*(int*)t = hr(typeof(GarnetHead), pData, nSize);
+		*(int*)t = ReadRecord(typeof(GarnetHead), pData, nSize);
 		return t;
 	}
 
-	internal unsafe static GarnetHead ki(int head)
+	internal unsafe static GarnetHead GetHeadRecord(int head)
 	{
 		return (GarnetHead)((GCHandle)new IntPtr(*(int*)(*(int*)head))).Target;
 	}
 
-	internal unsafe static double kh(int head)
+	internal unsafe static double GetPixelSize(int head)
 	{
-		return ki(head).PixelSize;
+		return GetHeadRecord(head).PixelSize;
 	}
 
-	internal static void my()
+	internal static void DoublesTooLong()
 	{
 		throw new OverflowException("vector<T> too long");
 	}
 
-	internal unsafe static double* na(std.allocator<double>* t, uint _Count)
+	internal unsafe static double* Allocate(std.allocator<double>* t, uint _Count)
 	{
 		return (double*)@new(_Count * 8u);
 	}
 
-	internal static void nc()
+	internal static void AESpeedsTooLong()
 	{
-		my();
+		DoublesTooLong();
 	}
 
-	internal unsafe static CGACAMAESpeed* ne(std.allocator<CGACAMAESpeed>* t, uint _Count)
+	internal unsafe static CGACAMAESpeed* Allocate(std.allocator<CGACAMAESpeed>* t, uint _Count)
 	{
 		return (CGACAMAESpeed*)@new(_Count * 8u);
 	}
 
-	internal static void ng()
+	internal static void ExpAdjustsTooLong()
 	{
-		my();
+		DoublesTooLong();
 	}
 
-	internal unsafe static EGACAMExpAdjust* ni(std.allocator<EGACAMExpAdjust>* t, uint _Count)
+	internal unsafe static EGACAMExpAdjust* Allocate(std.allocator<EGACAMExpAdjust>* t, uint _Count)
 	{
 		return (EGACAMExpAdjust*)@new(_Count * 4u);
 	}
 
-	internal static void np()
+	internal static void PositionsTooLong()
 	{
-		my();
+		DoublesTooLong();
 	}
 
-	internal unsafe static CPosition* nr(std.allocator<CPosition>* t, uint _Count)
+	internal unsafe static CPosition* Allocate(std.allocator<CPosition>* t, uint _Count)
 	{
 		return (CPosition*)@new(_Count * 16u);
 	}
 
-	internal static void nu()
+	internal static void ChannelsTooLong()
 	{
-		my();
+		DoublesTooLong();
 	}
 
-	internal unsafe static CColorChannel* nw(std.allocator<CColorChannel>* t, uint _Count)
+	internal unsafe static CColorChannel* Allocate(std.allocator<CColorChannel>* t, uint _Count)
 	{
 		return (CColorChannel*)@new(_Count * 96u);
 	}
 
-	internal static void ny()
+	internal static void AEModesTooLong()
 	{
-		my();
+		DoublesTooLong();
 	}
 
-	internal unsafe static EGACAMAEMode* oa(std.allocator<EGACAMAEMode>* t, uint _Count)
+	internal unsafe static EGACAMAEMode* Allocate(std.allocator<EGACAMAEMode>* t, uint _Count)
 	{
 		return (EGACAMAEMode*)@new(_Count * 4u);
 	}
 
-	internal unsafe static void pd(CColorChannel* _First, CColorChannel* _Last, std.allocator<CColorChannel>* _Al, std._Nonscalar_ptr_iterator_tag __unnamed003)
+	internal unsafe static void Destroy(CColorChannel* _First, CColorChannel* _Last, std.allocator<CColorChannel>* _Al, std._Nonscalar_ptr_iterator_tag __unnamed003)
 	{
 		for (CColorChannel* ptr = _First; ptr != _Last; ptr = (CColorChannel*)((IntPtr)ptr + 96))
 		{
@@ -177,25 +177,25 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Builds the loader for a host I/O handler: the handler at 4, the head record at 96.
 	/// </summary>
-	internal unsafe static CLoadGarnetTIF* qj(CLoadGarnetTIF* t, LPIOHANDLER__* handler, void* pHead, uint nHead)
+	internal unsafe static CLoadGarnetTIF* Construct(CLoadGarnetTIF* t, LPIOHANDLER__* handler, void* pHead, uint nHead)
 	{
 		*(int*)((IntPtr)t + 4) = (int)handler;
-		*(int*)((IntPtr)t + 96) = (int)jk((CGarnetHead*)@new(4u), pHead, nHead);
-		ql(t, IOHRESULT.IOERR_NONE);
+		*(int*)((IntPtr)t + 96) = (int)Construct((CGarnetHead*)@new(4u), pHead, nHead);
+		SetResult(t, IOHRESULT.IOERR_NONE);
 		return t;
 	}
 
-	internal unsafe static void qk(CLoadGarnetTIF* t)
+	internal unsafe static void Destroy(CLoadGarnetTIF* t)
 	{
-		qy((CGarnetHead**)((IntPtr)t + 96));
+		Release((CGarnetHead**)((IntPtr)t + 96));
 	}
 
-	internal unsafe static EGAMSObjective qp(CLoadGarnetTIF* t)
+	internal unsafe static EGAMSObjective GetObjective(CLoadGarnetTIF* t)
 	{
-		return (EGAMSObjective)ki(*(int*)((IntPtr)t + 96)).Objective;
+		return (EGAMSObjective)GetHeadRecord(*(int*)((IntPtr)t + 96)).Objective;
 	}
 
-	internal unsafe static CObjLens* rf(CObjLens* t, CObjLens* rhd)
+	internal unsafe static CObjLens* Construct(CObjLens* t, CObjLens* rhd)
 	{
 		wf((std.wstring*)t, (std.wstring*)rhd);
 		*((double*)((IntPtr)t + 32)) = *((double*)((IntPtr)rhd + 32));
@@ -205,52 +205,52 @@ internal unsafe partial class Module1
 		return t;
 	}
 
-	internal unsafe static void sx(std.vector<double>* t)
+	internal unsafe static void Clear(std.vector<double>* t)
 	{
 		*(int*)((IntPtr)t + 8) = *(int*)((IntPtr)t + 4);
 	}
 
-	internal unsafe static CTiledImageAcquisition.CImpl* td(CTiledImageAcquisition.CImpl* t, void* pData, uint nSize)
+	internal unsafe static CTiledImageAcquisition.CImpl* Construct(CTiledImageAcquisition.CImpl* t, void* pData, uint nSize)
 	{
-		*(int*)t = hr(typeof(TiledImageAcquisition), pData, nSize);
+		*(int*)t = ReadRecord(typeof(TiledImageAcquisition), pData, nSize);
 		return t;
 	}
 
-	internal unsafe static CTimeLapseAcquisition.CImpl* tl(CTimeLapseAcquisition.CImpl* t, void* pData, uint nSize)
+	internal unsafe static CTimeLapseAcquisition.CImpl* Construct(CTimeLapseAcquisition.CImpl* t, void* pData, uint nSize)
 	{
-		*(int*)t = hr(typeof(TimeLapseAcquisition), pData, nSize);
+		*(int*)t = ReadRecord(typeof(TimeLapseAcquisition), pData, nSize);
 		return t;
 	}
 
-	internal unsafe static CWhiteBalanceSetting* tu(CWhiteBalanceSetting* t, CWhiteBalanceSetting* rhd)
+	internal unsafe static CWhiteBalanceSetting* Assign(CWhiteBalanceSetting* t, CWhiteBalanceSetting* rhd)
 	{
-		he((CGACAMBalance*)t, hf((CGACAMBalance*)rhd), hg((CGACAMBalance*)rhd), hh((CGACAMBalance*)rhd));
+		Construct((CGACAMBalance*)t, GetRed((CGACAMBalance*)rhd), GetGreen((CGACAMBalance*)rhd), GetBlue((CGACAMBalance*)rhd));
 		*(byte*)((IntPtr)t + 24) = *(byte*)((IntPtr)rhd + 24);
 		return t;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool uj()
+	internal static bool IsDefaultDomain()
 	{
 		return AppDomain.CurrentDomain.IsDefaultAppDomain();
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool uk()
+	internal static bool IsOtherDomain()
 	{
 		return !AppDomain.CurrentDomain.IsDefaultAppDomain();
 	}
 
-	internal static void um()
+	internal static void InitializeDefaultDomain()
 	{
-		if (ul())
+		if (NeedsInitialization())
 		{
 			_initatexit_m();
 			Module1.fb = true;
 		}
 	}
 
-	internal unsafe static void va(LanguageSupport* t)
+	internal unsafe static void InitializeDomain(LanguageSupport* t)
 	{
 		un();
 		uo();
@@ -259,38 +259,38 @@ internal unsafe partial class Module1
 		ur();
 		us();
 		ut();
-		uv(t);
+		InitializeDefaultAppDomain(t);
 		_initatexit_app_domain();
-		uz(t);
-		Module1.et = 1;
+		RegisterUnload(t);
+		Module1.Initialized = 1;
 	}
 
-	internal unsafe static void vd()
+	internal unsafe static void UninitializeDefaultDomain()
 	{
-		vc(null);
+		UninitializeDefaultDomain(null);
 	}
 
-	internal unsafe static void vp(object o)
+	internal unsafe static void SetLock(object o)
 	{
-		Module1.fo = GCHandle.ToIntPtr(GCHandle.Alloc(o)).ToPointer();
+		Module1.LockHandle = GCHandle.ToIntPtr(GCHandle.Alloc(o)).ToPointer();
 	}
 
-	internal unsafe static object vq()
+	internal unsafe static object GetLock()
 	{
-		return (Module1.fo == null) ? null : GCHandle.FromIntPtr(new IntPtr(Module1.fo)).Target;
+		return (Module1.LockHandle == null) ? null : GCHandle.FromIntPtr(new IntPtr(Module1.LockHandle)).Target;
 	}
 
-	internal unsafe static void vr()
+	internal unsafe static void FreeLock()
 	{
-		GCHandle.FromIntPtr(new IntPtr(Module1.fo)).Free();
-		Module1.fo = null;
+		GCHandle.FromIntPtr(new IntPtr(Module1.LockHandle)).Free();
+		Module1.LockHandle = null;
 	}
 
 	/// <summary>
 	/// Runs an exit list's entries, last first, then frees the list. The list and its entries are
 	/// stored encoded.
 	/// </summary>
-	internal unsafe static void vn(void* begin, void* end)
+	internal unsafe static void RunExitList(void* begin, void* end)
 	{
 		void** first = (void**)_decode_pointer(begin);
 		for (void** entry = (void**)_decode_pointer(end); entry != first; )
@@ -305,23 +305,23 @@ internal unsafe partial class Module1
 	{
 		if (Module1.__onexitbegin_app_domain != null)
 		{
-			vn(Module1.__onexitbegin_app_domain, Module1.__onexitend_app_domain);
+			RunExitList(Module1.__onexitbegin_app_domain, Module1.__onexitend_app_domain);
 			Module1.__onexitbegin_app_domain = null;
 			Module1.__onexitend_app_domain = null;
 			Module1.__exit_list_size_app_domain = 0u;
-			vv();
+			RemoveRef();
 		}
 	}
 
 	internal unsafe static void _exit_callback()
 	{
-		if (Module1.fm != null)
+		if (Module1.__onexitbegin_m != null)
 		{
-			vn(Module1.fm, Module1.fn);
-			Module1.fm = null;
-			Module1.fn = null;
-			Module1.fl = 0u;
-			vv();
+			RunExitList(Module1.__onexitbegin_m, Module1.__onexitend_m);
+			Module1.__onexitbegin_m = null;
+			Module1.__onexitend_m = null;
+			Module1.__exit_list_size = 0u;
+			RemoveRef();
 		}
 	}
 }

@@ -13,7 +13,7 @@ using Garnet.BusinessEntity.Common;
 internal unsafe partial class Module1
 {
 	[FixedAddressValueType]
-	internal static int ej;
+	internal static int Uninitialized;
 
 	[FixedAddressValueType]
 	internal static Progress.State em;
@@ -25,7 +25,7 @@ internal unsafe partial class Module1
 	internal static Progress.State er;
 
 	[FixedAddressValueType]
-	internal static int et;
+	internal static int Initialized;
 
 	[FixedAddressValueType]
 	internal static Progress.State ew;
@@ -43,10 +43,10 @@ internal unsafe partial class Module1
 	internal static unsafe void* __onexitend_app_domain;
 
 	[FixedAddressValueType]
-	internal static unsafe void* fo;
+	internal static unsafe void* LockHandle;
 
 	[FixedAddressValueType]
-	internal static int fp;
+	internal static int LockCount;
 
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("MSVCR80.dll", CallingConvention = CallingConvention.Cdecl)]
@@ -451,31 +451,31 @@ internal unsafe partial class Module1
 	public unsafe static extern void terminate();
 
 	/// <summary>
-	/// Balance values start at zero and the mode at offset 24 is set to 9999, a value fv returns as
+	/// Balance values start at zero and the mode at offset 24 is set to 9999, a value GetMode returns as
 	/// is.
 	/// </summary>
-	internal unsafe static CBlackBalanceSetting* fs(CBlackBalanceSetting* t)
+	internal unsafe static CBlackBalanceSetting* Construct(CBlackBalanceSetting* t)
 	{
-		he((CGACAMBalance*)t);
+		Construct((CGACAMBalance*)t);
 		*(int*)((IntPtr)t + 24) = 9999;
 		return t;
 	}
 
 	[SpecialName]
-	internal unsafe static CBlackBalanceSetting* fs(CBlackBalanceSetting* t, CBlackBalanceSetting* rhd)
+	internal unsafe static CBlackBalanceSetting* Construct(CBlackBalanceSetting* t, CBlackBalanceSetting* rhd)
 	{
-		// The base is zeroed first, so any field that ft does not copy stays zero.
-		he((CGACAMBalance*)t);
-		ft(t, rhd);
+		// The base is zeroed first, so any field that Assign does not copy stays zero.
+		Construct((CGACAMBalance*)t);
+		Assign(t, rhd);
 		return t;
 	}
 
-	internal unsafe static CGACAMBalance* fu(CBlackBalanceSetting* t)
+	internal unsafe static CGACAMBalance* AsBalance(CBlackBalanceSetting* t)
 	{
 		return (CGACAMBalance*)t;
 	}
 
-	internal unsafe static EGACAMAdjustMode fv(CBlackBalanceSetting* t)
+	internal unsafe static EGACAMAdjustMode GetMode(CBlackBalanceSetting* t)
 	{
 		return *(EGACAMAdjustMode*)((IntPtr)t + 24);
 	}
@@ -484,7 +484,7 @@ internal unsafe partial class Module1
 	/// Copy assignment for a 96-byte channel. The three strings use we so each target string keeps
 	/// its own buffer and no pointers are shared.
 	/// </summary>
-	internal unsafe static CColorChannel* gb(CColorChannel* t, CColorChannel* rhd)
+	internal unsafe static CColorChannel* Assign(CColorChannel* t, CColorChannel* rhd)
 	{
 		*(int*)t = *(int*)rhd;
 		we((std.wstring*)((IntPtr)t + 4), (std.wstring*)((IntPtr)rhd + 4));
@@ -496,7 +496,7 @@ internal unsafe partial class Module1
 		return t;
 	}
 
-	internal unsafe static EGAMSFilter gc(CColorChannel* t)
+	internal unsafe static EGAMSFilter GetFilter(CColorChannel* t)
 	{
 		return *(EGAMSFilter*)t;
 	}
@@ -516,7 +516,7 @@ internal unsafe partial class Module1
 		return (std.wstring*)((IntPtr)t + 60);
 	}
 
-	internal unsafe static EColorType gg(CColorChannel* t)
+	internal unsafe static EColorType GetColorType(CColorChannel* t)
 	{
 		return *(EColorType*)((IntPtr)t + 88);
 	}
@@ -537,7 +537,7 @@ internal unsafe partial class Module1
 	/// Copy assignment for date and time settings: three flags, two formats, doubles and six
 	/// strings. Offsets must match the native layout.
 	/// </summary>
-	internal unsafe static CDateTimeSettings* gl(CDateTimeSettings* t, CDateTimeSettings* rhd)
+	internal unsafe static CDateTimeSettings* Assign(CDateTimeSettings* t, CDateTimeSettings* rhd)
 	{
 		*(byte*)t = *(byte*)rhd;
 		*(byte*)((IntPtr)t + 1) = *(byte*)((IntPtr)rhd + 1);
@@ -574,12 +574,12 @@ internal unsafe partial class Module1
 		return *(byte*)((IntPtr)t + 2) != 0;
 	}
 
-	internal unsafe static EDateFormat gp(CDateTimeSettings* t)
+	internal unsafe static EDateFormat GetDateFormat(CDateTimeSettings* t)
 	{
 		return *(EDateFormat*)((IntPtr)t + 4);
 	}
 
-	internal unsafe static ETimeFormat gq(CDateTimeSettings* t)
+	internal unsafe static ETimeFormat GetTimeFormat(CDateTimeSettings* t)
 	{
 		return *(ETimeFormat*)((IntPtr)t + 8);
 	}
@@ -629,31 +629,31 @@ internal unsafe partial class Module1
 		return *((double*)((IntPtr)t + 200));
 	}
 
-	internal unsafe static CGACAMAESpeed* hb(CGACAMAESpeed* t)
+	internal unsafe static CGACAMAESpeed* Construct(CGACAMAESpeed* t)
 	{
 		*(int*)t = 0;
 		*(int*)((IntPtr)t + 4) = 0;
 		return t;
 	}
 
-	internal unsafe static CGACAMAESpeed* hb(CGACAMAESpeed* t, uint dwDenominator, uint dwNumerator)
+	internal unsafe static CGACAMAESpeed* Construct(CGACAMAESpeed* t, uint dwDenominator, uint dwNumerator)
 	{
 		*(int*)t = (int)dwDenominator;
 		*(int*)((IntPtr)t + 4) = (int)dwNumerator;
 		return t;
 	}
 
-	internal unsafe static uint hc(CGACAMAESpeed* t)
+	internal unsafe static uint GetDenominator(CGACAMAESpeed* t)
 	{
 		return (uint)(*(int*)t);
 	}
 
-	internal unsafe static uint hd(CGACAMAESpeed* t)
+	internal unsafe static uint GetNumerator(CGACAMAESpeed* t)
 	{
 		return (uint)(*(int*)((IntPtr)t + 4));
 	}
 
-	internal unsafe static CGACAMBalance* he(CGACAMBalance* t)
+	internal unsafe static CGACAMBalance* Construct(CGACAMBalance* t)
 	{
 		*((double*)t) = 0.0;
 		*((double*)((IntPtr)t + 8)) = 0.0;
@@ -661,7 +661,7 @@ internal unsafe partial class Module1
 		return t;
 	}
 
-	internal unsafe static CGACAMBalance* he(CGACAMBalance* t, double dRed, double dGreen, double dBlue)
+	internal unsafe static CGACAMBalance* Construct(CGACAMBalance* t, double dRed, double dGreen, double dBlue)
 	{
 		*((double*)t) = dRed;
 		*((double*)((IntPtr)t + 8)) = dGreen;
@@ -669,22 +669,22 @@ internal unsafe partial class Module1
 		return t;
 	}
 
-	internal unsafe static double hf(CGACAMBalance* t)
+	internal unsafe static double GetRed(CGACAMBalance* t)
 	{
 		return *((double*)t);
 	}
 
-	internal unsafe static double hg(CGACAMBalance* t)
+	internal unsafe static double GetGreen(CGACAMBalance* t)
 	{
 		return *((double*)((IntPtr)t + 8));
 	}
 
-	internal unsafe static double hh(CGACAMBalance* t)
+	internal unsafe static double GetBlue(CGACAMBalance* t)
 	{
 		return *((double*)((IntPtr)t + 16));
 	}
 
-	internal unsafe static CGACAMLuminance* hj(CGACAMLuminance* t)
+	internal unsafe static CGACAMLuminance* Construct(CGACAMLuminance* t)
 	{
 		*(sbyte*)t = 0;
 		*((double*)((IntPtr)t + 8)) = 0.0;
@@ -695,7 +695,7 @@ internal unsafe partial class Module1
 		return t;
 	}
 
-	internal unsafe static CGACAMLuminance* hj(CGACAMLuminance* t, [MarshalAs(UnmanagedType.U1)] bool bEffect, double dInGamma, int nInHighLight, int nInShadow, int nOutHighLight, int noutShadow)
+	internal unsafe static CGACAMLuminance* Construct(CGACAMLuminance* t, [MarshalAs(UnmanagedType.U1)] bool bEffect, double dInGamma, int nInHighLight, int nInShadow, int nOutHighLight, int noutShadow)
 	{
 		*(bool*)t = bEffect;
 		*((double*)((IntPtr)t + 8)) = dInGamma;
@@ -707,37 +707,37 @@ internal unsafe partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool hk(CGACAMLuminance* t)
+	internal unsafe static bool GetEffect(CGACAMLuminance* t)
 	{
 		return *(byte*)t != 0;
 	}
 
-	internal unsafe static double hl(CGACAMLuminance* t)
+	internal unsafe static double GetInGamma(CGACAMLuminance* t)
 	{
 		return *((double*)((IntPtr)t + 8));
 	}
 
-	internal unsafe static int hm(CGACAMLuminance* t)
+	internal unsafe static int GetInHighLight(CGACAMLuminance* t)
 	{
 		return *(int*)((IntPtr)t + 16);
 	}
 
-	internal unsafe static int hn(CGACAMLuminance* t)
+	internal unsafe static int GetInShadow(CGACAMLuminance* t)
 	{
 		return *(int*)((IntPtr)t + 20);
 	}
 
-	internal unsafe static int ho(CGACAMLuminance* t)
+	internal unsafe static int GetOutHighLight(CGACAMLuminance* t)
 	{
 		return *(int*)((IntPtr)t + 24);
 	}
 
-	internal unsafe static int hp(CGACAMLuminance* t)
+	internal unsafe static int GetOutShadow(CGACAMLuminance* t)
 	{
 		return *(int*)((IntPtr)t + 28);
 	}
 
-	internal unsafe static CPosition* ht(CGarnetAcquisition.CImpl* t, CPosition* result)
+	internal unsafe static CPosition* GetXYStagePosition(CGarnetAcquisition.CImpl* t, CPosition* result)
 	{
 		// Both handles wrap the same pointer at offset 0, so X and Y come from one managed
 		// acquisition object.
@@ -746,15 +746,15 @@ internal unsafe partial class Module1
 		GCHandle secondHandle = (GCHandle)new IntPtr(*(int*)t);
 		GarnetAcquisition garnetAcquisition2 = (GarnetAcquisition)secondHandle.Target;
 		// X and Y are widened to 64 bits to fill the two 8-byte fields of the position.
-		rm(result, garnetAcquisition2.XYStagePositionValue.X, garnetAcquisition.XYStagePositionValue.Y);
+		Construct(result, garnetAcquisition2.XYStagePositionValue.X, garnetAcquisition.XYStagePositionValue.Y);
 		return result;
 	}
 
 	/// <summary>
-	/// Allocates a 4-byte impl that holds only a GC handle. If hs throws, the finally block frees
+	/// Allocates a 4-byte impl that holds only a GC handle. If Construct throws, the finally block frees
 	/// the raw block so a failed constructor does not leak it.
 	/// </summary>
-	internal unsafe static CGarnetAcquisition* hw(CGarnetAcquisition* t, void* pData, uint nSize)
+	internal unsafe static CGarnetAcquisition* Construct(CGarnetAcquisition* t, void* pData, uint nSize)
 	{
 		bool completed = false;
 		CGarnetAcquisition.CImpl* ptr = (CGarnetAcquisition.CImpl*)@new(4u);
@@ -763,7 +763,7 @@ internal unsafe partial class Module1
 		{
 			if (ptr != null)
 			{
-				impl = hs(ptr, pData, nSize);
+				impl = Construct(ptr, pData, nSize);
 				completed = true;
 			}
 			else
@@ -783,7 +783,7 @@ internal unsafe partial class Module1
 		return t;
 	}
 
-	internal unsafe static void hx(CGarnetAcquisition* t)
+	internal unsafe static void Destroy(CGarnetAcquisition* t)
 	{
 		// The handle must be freed before the block is deleted, because the block is the only
 		// place the handle is stored.
@@ -798,19 +798,19 @@ internal unsafe partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static void il(x* t)
+	internal unsafe static void Destroy(x* t)
 	{
 		GCHandle handle = (GCHandle)new IntPtr(*(int*)t);
 		handle.Free();
 		*(int*)t = 0;
 	}
 
-	internal unsafe static void im(CObjLens* t)
+	internal unsafe static void Destroy(CObjLens* t)
 	{
 		wg((std.wstring*)t);
 	}
 
-	internal unsafe static CRGBCorrection* iv(CGarnetHead.CImpl* t, CRGBCorrection* result)
+	internal unsafe static CRGBCorrection* GetRGBCorrection(CGarnetHead.CImpl* t, CRGBCorrection* result)
 	{
 		// All three handles read the same slot, so the red, green and blue values come from one
 		// head object.
@@ -820,28 +820,28 @@ internal unsafe partial class Module1
 		GarnetHead garnetHead2 = (GarnetHead)handle2.Target;
 		GCHandle handle3 = (GCHandle)new IntPtr(*(int*)t);
 		GarnetHead garnetHead3 = (GarnetHead)handle3.Target;
-		rp(result, garnetHead3.RGBCorrectionValue.RedCorrection, garnetHead2.RGBCorrectionValue.GreenCorrection, garnetHead.RGBCorrectionValue.BlueCorrection);
+		Construct(result, garnetHead3.RGBCorrectionValue.RedCorrection, garnetHead2.RGBCorrectionValue.GreenCorrection, garnetHead.RGBCorrectionValue.BlueCorrection);
 		return result;
 	}
 
-	internal unsafe static CGACAMLuminance* iw(CGarnetHead.CImpl* t, CGACAMLuminance* result)
+	internal unsafe static CGACAMLuminance* GetLevelCorrection(CGarnetHead.CImpl* t, CGACAMLuminance* result)
 	{
 		// Six separate reads of LevelCorrectionValue return copies of one struct; each supplies a
-		// single field to hj.
+		// single field to Construct.
 		GACAMLuminance levelCorrectionValue = ((GarnetHead)((GCHandle)new IntPtr(*(int*)t)).Target).LevelCorrectionValue;
 		GACAMLuminance levelCorrectionValue2 = ((GarnetHead)((GCHandle)new IntPtr(*(int*)t)).Target).LevelCorrectionValue;
 		GACAMLuminance levelCorrectionValue3 = ((GarnetHead)((GCHandle)new IntPtr(*(int*)t)).Target).LevelCorrectionValue;
 		GACAMLuminance levelCorrectionValue4 = ((GarnetHead)((GCHandle)new IntPtr(*(int*)t)).Target).LevelCorrectionValue;
 		GACAMLuminance levelCorrectionValue5 = ((GarnetHead)((GCHandle)new IntPtr(*(int*)t)).Target).LevelCorrectionValue;
 		GACAMLuminance levelCorrectionValue6 = ((GarnetHead)((GCHandle)new IntPtr(*(int*)t)).Target).LevelCorrectionValue;
-		hj(result, levelCorrectionValue6.bEffect, levelCorrectionValue5.dInGamma, levelCorrectionValue4.lInHighLight, levelCorrectionValue3.lInShadow, levelCorrectionValue2.lOutHighLight, levelCorrectionValue.lOutShadow);
+		Construct(result, levelCorrectionValue6.bEffect, levelCorrectionValue5.dInGamma, levelCorrectionValue4.lInHighLight, levelCorrectionValue3.lInShadow, levelCorrectionValue2.lOutHighLight, levelCorrectionValue.lOutShadow);
 		return result;
 	}
 
 	/// <summary>
-	/// Same allocate-then-construct pattern as hw: the impl is deleted only when ir throws.
+	/// Same allocate-then-construct pattern as the acquisition: the impl is deleted only if Construct throws.
 	/// </summary>
-	internal unsafe static CGarnetHead* jk(CGarnetHead* t, void* pData, uint nSize)
+	internal unsafe static CGarnetHead* Construct(CGarnetHead* t, void* pData, uint nSize)
 	{
 		bool completed = false;
 		CGarnetHead.CImpl* ptr = (CGarnetHead.CImpl*)@new(4u);
@@ -850,7 +850,7 @@ internal unsafe partial class Module1
 		{
 			if (ptr != null)
 			{
-				impl = ir(ptr, pData, nSize);
+				impl = Construct(ptr, pData, nSize);
 				completed = true;
 			}
 			else
@@ -870,9 +870,9 @@ internal unsafe partial class Module1
 		return t;
 	}
 
-	internal unsafe static void jl(CGarnetHead* t)
+	internal unsafe static void Destroy(CGarnetHead* t)
 	{
-		// A null impl is allowed here, matching the null result jk stores when allocation fails.
+		// A null impl is allowed here, matching the null result Construct stores when allocation fails.
 		CGarnetHead.CImpl* ptr = (CGarnetHead.CImpl*)(*(int*)t);
 		if (ptr != null)
 		{
@@ -887,7 +887,7 @@ internal unsafe partial class Module1
 	/// Vector release: begin, end and capacity sit at offsets 4, 8 and 12. All three are zeroed so
 	/// a second release is harmless.
 	/// </summary>
-	internal unsafe static void kx(std.vector<double>* t)
+	internal unsafe static void Destroy(std.vector<double>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		if (begin != 0)
@@ -900,14 +900,14 @@ internal unsafe partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static void ky(ar* t)
+	internal unsafe static void Destroy(ar* t)
 	{
 		GCHandle handle = (GCHandle)new IntPtr(*(int*)t);
 		handle.Free();
 		*(int*)t = 0;
 	}
 
-	internal unsafe static void la(std.vector<CGACAMAESpeed>* t)
+	internal unsafe static void Destroy(std.vector<CGACAMAESpeed>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		if (begin != 0)
@@ -919,7 +919,7 @@ internal unsafe partial class Module1
 		*(int*)((IntPtr)t + 12) = 0;
 	}
 
-	internal unsafe static void ld(std.vector<EGACAMExpAdjust>* t)
+	internal unsafe static void Destroy(std.vector<EGACAMExpAdjust>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		if (begin != 0)
@@ -931,12 +931,12 @@ internal unsafe partial class Module1
 		*(int*)((IntPtr)t + 12) = 0;
 	}
 
-	internal unsafe static void lf(std.vector<CObjLens>* t)
+	internal unsafe static void Destroy(std.vector<CObjLens>* t)
 	{
-		mg(t);
+		Tidy(t);
 	}
 
-	internal unsafe static void li(std.vector<CPosition>* t)
+	internal unsafe static void Destroy(std.vector<CPosition>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		if (begin != 0)
@@ -949,16 +949,16 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// Channel elements own strings, so each is destroyed through pd before the block is freed; a
+	/// Channel elements own strings, so each is destroyed through Destroy before the block is freed; a
 	/// plain delete would leak them.
 	/// </summary>
-	internal unsafe static void ll(std.vector<CColorChannel>* t)
+	internal unsafe static void Destroy(std.vector<CColorChannel>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		if (begin != 0)
 		{
 			std._Nonscalar_ptr_iterator_tag iteratorTag = default(std._Nonscalar_ptr_iterator_tag);
-			pd((CColorChannel*)begin, (CColorChannel*)(*(int*)((IntPtr)t + 8)), (std.allocator<CColorChannel>*)t, iteratorTag);
+			Destroy((CColorChannel*)begin, (CColorChannel*)(*(int*)((IntPtr)t + 8)), (std.allocator<CColorChannel>*)t, iteratorTag);
 			delete((void*)(*(int*)((IntPtr)t + 4)));
 		}
 		*(int*)((IntPtr)t + 4) = 0;
@@ -966,7 +966,7 @@ internal unsafe partial class Module1
 		*(int*)((IntPtr)t + 12) = 0;
 	}
 
-	internal unsafe static void lo(std.vector<EGACAMAEMode>* t)
+	internal unsafe static void Destroy(std.vector<EGACAMAEMode>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		if (begin != 0)
@@ -982,7 +982,7 @@ internal unsafe partial class Module1
 	/// The count is (end - begin) / 8, because elements are doubles; an unallocated vector reports
 	/// 0.
 	/// </summary>
-	internal unsafe static uint lq(std.vector<double>* t)
+	internal unsafe static uint Size(std.vector<double>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		uint result;
@@ -999,10 +999,10 @@ internal unsafe partial class Module1
 
 	/// <summary>
 	/// A capacity of 0 allocates nothing and returns false. Above 536870911 the byte size would
-	/// overflow 32 bits (the limit times 8 is about 4 GiB), so my is called first.
+	/// overflow 32 bits (the limit times 8 is about 4 GiB), so DoublesTooLong is called first.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool lr(std.vector<double>* t, uint _Capacity)
+	internal unsafe static bool Reserve(std.vector<double>* t, uint _Capacity)
 	{
 		*(int*)((IntPtr)t + 4) = 0;
 		*(int*)((IntPtr)t + 8) = 0;
@@ -1016,9 +1016,9 @@ internal unsafe partial class Module1
 		{
 			if (_Capacity > 536870911u)
 			{
-				my();
+				DoublesTooLong();
 			}
-			double* ptr = na((std.allocator<double>*)t, _Capacity);
+			double* ptr = Allocate((std.allocator<double>*)t, _Capacity);
 			*(int*)((IntPtr)t + 4) = (int)ptr;
 			*(int*)((IntPtr)t + 8) = (int)ptr;
 			*(int*)((IntPtr)t + 12) = (int)_Capacity * 8 + (int)ptr;
@@ -1027,7 +1027,7 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static void ls(std.vector<double>* t)
+	internal unsafe static void Tidy(std.vector<double>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		if (begin != 0)
@@ -1043,7 +1043,7 @@ internal unsafe partial class Module1
 	/// Fills _Count copies of *_Val and returns the end of the filled range. A count of zero writes
 	/// nothing and returns _Ptr.
 	/// </summary>
-	internal unsafe static double* lt(std.vector<double>* t, double* _Ptr, uint _Count, double* _Val)
+	internal unsafe static double* Fill(std.vector<double>* t, double* _Ptr, uint _Count, double* _Val)
 	{
 		double* ptr = _Ptr;
 		uint remaining = _Count;
@@ -1061,7 +1061,7 @@ internal unsafe partial class Module1
 		return (double*)((int)(_Count * 8u) + (nint)_Ptr);
 	}
 
-	internal unsafe static uint lu(std.vector<CGACAMAESpeed>* t)
+	internal unsafe static uint Size(std.vector<CGACAMAESpeed>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		uint result;
@@ -1077,7 +1077,7 @@ internal unsafe partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool lw(std.vector<CGACAMAESpeed>* t, uint _Capacity)
+	internal unsafe static bool Reserve(std.vector<CGACAMAESpeed>* t, uint _Capacity)
 	{
 		*(int*)((IntPtr)t + 4) = 0;
 		*(int*)((IntPtr)t + 8) = 0;
@@ -1092,9 +1092,9 @@ internal unsafe partial class Module1
 			// 536870911 is the largest count whose 8-byte elements fit in 32 bits.
 			if (_Capacity > 536870911u)
 			{
-				nc();
+				AESpeedsTooLong();
 			}
-			CGACAMAESpeed* ptr = ne((std.allocator<CGACAMAESpeed>*)t, _Capacity);
+			CGACAMAESpeed* ptr = Allocate((std.allocator<CGACAMAESpeed>*)t, _Capacity);
 			*(int*)((IntPtr)t + 4) = (int)ptr;
 			*(int*)((IntPtr)t + 8) = (int)ptr;
 			*(int*)((IntPtr)t + 12) = (int)_Capacity * 8 + (int)ptr;
@@ -1103,7 +1103,7 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static void lx(std.vector<CGACAMAESpeed>* t)
+	internal unsafe static void Tidy(std.vector<CGACAMAESpeed>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		if (begin != 0)
@@ -1115,7 +1115,7 @@ internal unsafe partial class Module1
 		*(int*)((IntPtr)t + 12) = 0;
 	}
 
-	internal unsafe static uint lz(std.vector<EGACAMExpAdjust>* t)
+	internal unsafe static uint Size(std.vector<EGACAMExpAdjust>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		uint result;
@@ -1131,7 +1131,7 @@ internal unsafe partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool mb(std.vector<EGACAMExpAdjust>* t, uint _Capacity)
+	internal unsafe static bool Reserve(std.vector<EGACAMExpAdjust>* t, uint _Capacity)
 	{
 		*(int*)((IntPtr)t + 4) = 0;
 		*(int*)((IntPtr)t + 8) = 0;
@@ -1146,9 +1146,9 @@ internal unsafe partial class Module1
 			// Elements here are 4 bytes, so the limit is 1073741823.
 			if (_Capacity > 1073741823u)
 			{
-				ng();
+				ExpAdjustsTooLong();
 			}
-			EGACAMExpAdjust* ptr = ni((std.allocator<EGACAMExpAdjust>*)t, _Capacity);
+			EGACAMExpAdjust* ptr = Allocate((std.allocator<EGACAMExpAdjust>*)t, _Capacity);
 			*(int*)((IntPtr)t + 4) = (int)ptr;
 			*(int*)((IntPtr)t + 8) = (int)ptr;
 			*(int*)((IntPtr)t + 12) = (int)_Capacity * 4 + (int)ptr;
@@ -1157,7 +1157,7 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static void mc(std.vector<EGACAMExpAdjust>* t)
+	internal unsafe static void Tidy(std.vector<EGACAMExpAdjust>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		if (begin != 0)
@@ -1172,7 +1172,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Lens elements are 48 bytes, so the count uses a division rather than a shift.
 	/// </summary>
-	internal unsafe static uint me(std.vector<CObjLens>* t)
+	internal unsafe static uint Size(std.vector<CObjLens>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		uint result;
@@ -1191,7 +1191,7 @@ internal unsafe partial class Module1
 	/// Each lens starts with a string at offset 0, which must be destroyed before the block is
 	/// freed.
 	/// </summary>
-	internal unsafe static void mg(std.vector<CObjLens>* t)
+	internal unsafe static void Tidy(std.vector<CObjLens>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		if (begin != 0)
@@ -1209,7 +1209,7 @@ internal unsafe partial class Module1
 		*(int*)((IntPtr)t + 12) = 0;
 	}
 
-	internal unsafe static uint mi(std.vector<CPosition>* t)
+	internal unsafe static uint Size(std.vector<CPosition>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		uint result;
@@ -1225,7 +1225,7 @@ internal unsafe partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool mk(std.vector<CPosition>* t, uint _Capacity)
+	internal unsafe static bool Reserve(std.vector<CPosition>* t, uint _Capacity)
 	{
 		*(int*)((IntPtr)t + 4) = 0;
 		*(int*)((IntPtr)t + 8) = 0;
@@ -1240,9 +1240,9 @@ internal unsafe partial class Module1
 			// Position elements are 16 bytes (two 64-bit values), so the limit is 268435455.
 			if (_Capacity > 268435455u)
 			{
-				np();
+				PositionsTooLong();
 			}
-			CPosition* ptr = nr((std.allocator<CPosition>*)t, _Capacity);
+			CPosition* ptr = Allocate((std.allocator<CPosition>*)t, _Capacity);
 			*(int*)((IntPtr)t + 4) = (int)ptr;
 			*(int*)((IntPtr)t + 8) = (int)ptr;
 			*(int*)((IntPtr)t + 12) = (int)_Capacity * 16 + (int)ptr;
@@ -1251,7 +1251,7 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static void ml(std.vector<CPosition>* t)
+	internal unsafe static void Tidy(std.vector<CPosition>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		if (begin != 0)
@@ -1263,7 +1263,7 @@ internal unsafe partial class Module1
 		*(int*)((IntPtr)t + 12) = 0;
 	}
 
-	internal unsafe static uint mn(std.vector<CColorChannel>* t)
+	internal unsafe static uint Size(std.vector<CColorChannel>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		uint result;
@@ -1280,7 +1280,7 @@ internal unsafe partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool mp(std.vector<CColorChannel>* t, uint _Capacity)
+	internal unsafe static bool Reserve(std.vector<CColorChannel>* t, uint _Capacity)
 	{
 		*(int*)((IntPtr)t + 4) = 0;
 		*(int*)((IntPtr)t + 8) = 0;
@@ -1296,9 +1296,9 @@ internal unsafe partial class Module1
 			// 32 bits.
 			if (_Capacity > 44739242u)
 			{
-				nu();
+				ChannelsTooLong();
 			}
-			CColorChannel* ptr = nw((std.allocator<CColorChannel>*)t, _Capacity);
+			CColorChannel* ptr = Allocate((std.allocator<CColorChannel>*)t, _Capacity);
 			*(int*)((IntPtr)t + 4) = (int)ptr;
 			*(int*)((IntPtr)t + 8) = (int)ptr;
 			*(int*)((IntPtr)t + 12) = (int)_Capacity * 96 + (int)ptr;
@@ -1307,13 +1307,13 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static void mq(std.vector<CColorChannel>* t)
+	internal unsafe static void Tidy(std.vector<CColorChannel>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		if (begin != 0)
 		{
 			std._Nonscalar_ptr_iterator_tag iteratorTag = default(std._Nonscalar_ptr_iterator_tag);
-			pd((CColorChannel*)begin, (CColorChannel*)(*(int*)((IntPtr)t + 8)), (std.allocator<CColorChannel>*)t, iteratorTag);
+			Destroy((CColorChannel*)begin, (CColorChannel*)(*(int*)((IntPtr)t + 8)), (std.allocator<CColorChannel>*)t, iteratorTag);
 			delete((void*)(*(int*)((IntPtr)t + 4)));
 		}
 		*(int*)((IntPtr)t + 4) = 0;
@@ -1321,7 +1321,7 @@ internal unsafe partial class Module1
 		*(int*)((IntPtr)t + 12) = 0;
 	}
 
-	internal unsafe static uint ms(std.vector<EGACAMAEMode>* t)
+	internal unsafe static uint Size(std.vector<EGACAMAEMode>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		uint result;
@@ -1337,7 +1337,7 @@ internal unsafe partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool mu(std.vector<EGACAMAEMode>* t, uint _Capacity)
+	internal unsafe static bool Reserve(std.vector<EGACAMAEMode>* t, uint _Capacity)
 	{
 		*(int*)((IntPtr)t + 4) = 0;
 		*(int*)((IntPtr)t + 8) = 0;
@@ -1351,9 +1351,9 @@ internal unsafe partial class Module1
 		{
 			if (_Capacity > 1073741823u)
 			{
-				ny();
+				AEModesTooLong();
 			}
-			EGACAMAEMode* ptr = oa((std.allocator<EGACAMAEMode>*)t, _Capacity);
+			EGACAMAEMode* ptr = Allocate((std.allocator<EGACAMAEMode>*)t, _Capacity);
 			*(int*)((IntPtr)t + 4) = (int)ptr;
 			*(int*)((IntPtr)t + 8) = (int)ptr;
 			*(int*)((IntPtr)t + 12) = (int)_Capacity * 4 + (int)ptr;
@@ -1362,7 +1362,7 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static void mv(std.vector<EGACAMAEMode>* t)
+	internal unsafe static void Tidy(std.vector<EGACAMAEMode>* t)
 	{
 		uint begin = (uint)(*(int*)((IntPtr)t + 4));
 		if (begin != 0)
@@ -1374,22 +1374,22 @@ internal unsafe partial class Module1
 		*(int*)((IntPtr)t + 12) = 0;
 	}
 
-	internal unsafe static void mz(std.allocator<double>* t, double* _Ptr, uint __unnamed001)
+	internal unsafe static void Deallocate(std.allocator<double>* t, double* _Ptr, uint __unnamed001)
 	{
 		delete(_Ptr);
 	}
 
-	internal unsafe static void nd(std.allocator<CGACAMAESpeed>* t, CGACAMAESpeed* _Ptr, uint __unnamed001)
+	internal unsafe static void Deallocate(std.allocator<CGACAMAESpeed>* t, CGACAMAESpeed* _Ptr, uint __unnamed001)
 	{
 		delete(_Ptr);
 	}
 
-	internal unsafe static void nh(std.allocator<EGACAMExpAdjust>* t, EGACAMExpAdjust* _Ptr, uint __unnamed001)
+	internal unsafe static void Deallocate(std.allocator<EGACAMExpAdjust>* t, EGACAMExpAdjust* _Ptr, uint __unnamed001)
 	{
 		delete(_Ptr);
 	}
 
-	internal unsafe static void nj(std.vector<CObjLens>* t, CObjLens* _First, CObjLens* _Last)
+	internal unsafe static void Destroy(std.vector<CObjLens>* t, CObjLens* _First, CObjLens* _Last)
 	{
 		CObjLens* ptr;
 		for (ptr = _First; ptr != _Last; ptr = (CObjLens*)((IntPtr)ptr + 48))
@@ -1398,28 +1398,28 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal unsafe static void nm(std.allocator<CObjLens>* t, CObjLens* _Ptr, uint __unnamed001)
+	internal unsafe static void Deallocate(std.allocator<CObjLens>* t, CObjLens* _Ptr, uint __unnamed001)
 	{
 		delete(_Ptr);
 	}
 
-	internal unsafe static void nq(std.allocator<CPosition>* t, CPosition* _Ptr, uint __unnamed001)
+	internal unsafe static void Deallocate(std.allocator<CPosition>* t, CPosition* _Ptr, uint __unnamed001)
 	{
 		delete(_Ptr);
 	}
 
-	internal unsafe static void ns(std.vector<CColorChannel>* t, CColorChannel* _First, CColorChannel* _Last)
+	internal unsafe static void Destroy(std.vector<CColorChannel>* t, CColorChannel* _First, CColorChannel* _Last)
 	{
 		std._Nonscalar_ptr_iterator_tag iteratorTag = default(std._Nonscalar_ptr_iterator_tag);
-		pd(_First, _Last, (std.allocator<CColorChannel>*)t, iteratorTag);
+		Destroy(_First, _Last, (std.allocator<CColorChannel>*)t, iteratorTag);
 	}
 
-	internal unsafe static void nv(std.allocator<CColorChannel>* t, CColorChannel* _Ptr, uint __unnamed001)
+	internal unsafe static void Deallocate(std.allocator<CColorChannel>* t, CColorChannel* _Ptr, uint __unnamed001)
 	{
 		delete(_Ptr);
 	}
 
-	internal unsafe static void nz(std.allocator<EGACAMAEMode>* t, EGACAMAEMode* _Ptr, uint __unnamed001)
+	internal unsafe static void Deallocate(std.allocator<EGACAMAEMode>* t, EGACAMAEMode* _Ptr, uint __unnamed001)
 	{
 		delete(_Ptr);
 	}
@@ -1444,7 +1444,7 @@ internal unsafe partial class Module1
 	/// Copies backward: the destination range ends at _Dest and its start is returned. This is used
 	/// when a range is shifted toward higher addresses.
 	/// </summary>
-	internal unsafe static double* oi(double* _First, double* _Last, double* _Dest)
+	internal unsafe static double* CopyBackward(double* _First, double* _Last, double* _Dest)
 	{
 		int count = (int)((nint)_Last - (nint)_First >> 3);
 		int byteCount = count * 8;
@@ -1460,7 +1460,7 @@ internal unsafe partial class Module1
 	/// Copies from the back, one element at a time, so an overlapping shift to the right does not
 	/// overwrite source elements before they are read.
 	/// </summary>
-	internal unsafe static EGACAMExpAdjust* om(EGACAMExpAdjust* _First, EGACAMExpAdjust* _Last, EGACAMExpAdjust* _Dest)
+	internal unsafe static EGACAMExpAdjust* CopyBackward(EGACAMExpAdjust* _First, EGACAMExpAdjust* _Last, EGACAMExpAdjust* _Dest)
 	{
 		EGACAMExpAdjust* ptr = _Last;
 		EGACAMExpAdjust* dest = _Dest;
@@ -1478,10 +1478,10 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// Same as om, but with 48-byte lens elements copied through rg so their strings are assigned
+	/// As for exposure adjustments, but 48-byte lens elements go through Assign so their strings are assigned
 	/// properly.
 	/// </summary>
-	internal unsafe static CObjLens* op(CObjLens* _First, CObjLens* _Last, CObjLens* _Dest)
+	internal unsafe static CObjLens* CopyBackward(CObjLens* _First, CObjLens* _Last, CObjLens* _Dest)
 	{
 		CObjLens* ptr = _Last;
 		CObjLens* dest = _Dest;
@@ -1491,7 +1491,7 @@ internal unsafe partial class Module1
 			{
 				ptr = (CObjLens*)((IntPtr)ptr - 48);
 				dest = (CObjLens*)((IntPtr)dest - 48);
-				rg(dest, ptr);
+				Assign(dest, ptr);
 			}
 			while (ptr != _First);
 		}
@@ -1499,9 +1499,9 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// Backward copy for 96-byte channels through gb.
+	/// Backward copy for 96-byte channels through Assign.
 	/// </summary>
-	internal unsafe static CColorChannel* ou(CColorChannel* _First, CColorChannel* _Last, CColorChannel* _Dest)
+	internal unsafe static CColorChannel* CopyBackward(CColorChannel* _First, CColorChannel* _Last, CColorChannel* _Dest)
 	{
 		CColorChannel* ptr = _Last;
 		CColorChannel* dest = _Dest;
@@ -1511,14 +1511,14 @@ internal unsafe partial class Module1
 			{
 				ptr = (CColorChannel*)((IntPtr)ptr - 96);
 				dest = (CColorChannel*)((IntPtr)dest - 96);
-				gb(dest, ptr);
+				Assign(dest, ptr);
 			}
 			while (ptr != _First);
 		}
 		return dest;
 	}
 
-	internal unsafe static EGACAMAEMode* ow(EGACAMAEMode* _First, EGACAMAEMode* _Last, EGACAMAEMode* _Dest)
+	internal unsafe static EGACAMAEMode* CopyBackward(EGACAMAEMode* _First, EGACAMAEMode* _Last, EGACAMAEMode* _Dest)
 	{
 		EGACAMAEMode* ptr = _Last;
 		EGACAMAEMode* dest = _Dest;
@@ -1536,10 +1536,10 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// Placement construction. If rf throws, the no-op placement delete runs, so the caller's
+	/// Placement construction. If Construct throws, the no-op placement delete runs, so the caller's
 	/// storage is never freed here.
 	/// </summary>
-	internal unsafe static void pe(std.allocator<CObjLens>* t, CObjLens* _Ptr, CObjLens* _Val)
+	internal unsafe static void Construct(std.allocator<CObjLens>* t, CObjLens* _Ptr, CObjLens* _Val)
 	{
 		CObjLens* target = _Ptr;
 		void* place = _Ptr;
@@ -1548,7 +1548,7 @@ internal unsafe partial class Module1
 		{
 			if (_Ptr != null)
 			{
-				rf(_Ptr, _Val);
+				Construct(_Ptr, _Val);
 				completed = true;
 			}
 			else
@@ -1565,7 +1565,7 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal unsafe static void pf(std.allocator<CColorChannel>* t, CColorChannel* _Ptr, CColorChannel* _Val)
+	internal unsafe static void Construct(std.allocator<CColorChannel>* t, CColorChannel* _Ptr, CColorChannel* _Val)
 	{
 		CColorChannel* target = _Ptr;
 		void* place = _Ptr;
@@ -1574,7 +1574,7 @@ internal unsafe partial class Module1
 		{
 			if (_Ptr != null)
 			{
-				ga(_Ptr, _Val);
+				Construct(_Ptr, _Val);
 				completed = true;
 			}
 			else
@@ -1592,32 +1592,32 @@ internal unsafe partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool pm(std.z* t, std.z* _Right)
+	internal unsafe static bool NotEqual(std.z* t, std.z* _Right)
 	{
 		// Inequality of two iterators: true when their stored pointers differ.
 		return ((int)(*(int*)t == *(int*)_Right ? 1 : 0) == 0) ? true : false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool pn(std.ab* t, std.ab* _Right)
+	internal unsafe static bool NotEqual(std.ab* t, std.ab* _Right)
 	{
 		return ((int)(*(int*)t == *(int*)_Right ? 1 : 0) == 0) ? true : false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool po(std.ae* t, std.ae* _Right)
+	internal unsafe static bool NotEqual(std.ae* t, std.ae* _Right)
 	{
 		return ((int)(*(int*)t == *(int*)_Right ? 1 : 0) == 0) ? true : false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool pp(std.ag* t, std.ag* _Right)
+	internal unsafe static bool NotEqual(std.ag* t, std.ag* _Right)
 	{
 		return ((int)(*(int*)t == *(int*)_Right ? 1 : 0) == 0) ? true : false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool pq(std.ai* t, std.ai* _Right)
+	internal unsafe static bool NotEqual(std.ai* t, std.ai* _Right)
 	{
 		return ((int)(*(int*)t == *(int*)_Right ? 1 : 0) == 0) ? true : false;
 	}
@@ -1629,19 +1629,19 @@ internal unsafe partial class Module1
 	{
 	}
 
-	internal unsafe static sbyte* py(std.logic_error* t)
+	internal unsafe static sbyte* What(std.logic_error* t)
 	{
 		return wc((std.@string*)((IntPtr)t + 12));
 	}
 
-	internal unsafe static CZStackAcquisition* qf(CZStackAcquisition* t, CZStackAcquisition* _Right)
+	internal unsafe static CZStackAcquisition* Assign(CZStackAcquisition* t, CZStackAcquisition* _Right)
 	{
 		*(int*)((IntPtr)t + 4) = *(int*)((IntPtr)_Right + 4);
 		return t;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool ql(CLoadGarnetTIF* t, IOHRESULT iohResult)
+	internal unsafe static bool SetResult(CLoadGarnetTIF* t, IOHRESULT iohResult)
 	{
 		// The handler at offset 4 may be null; the error is then only reported through the return
 		// value and not stored on a handler.
@@ -1655,11 +1655,11 @@ internal unsafe partial class Module1
 		return (iohResult == IOHRESULT.IOERR_NONE) ? true : false;
 	}
 
-	internal unsafe static double qq(CLoadGarnetTIF* t)
+	internal unsafe static double GetScale(CLoadGarnetTIF* t)
 	{
 		// Pixel size is treated as zero below 1E-07; the result is then double.MaxValue so callers
 		// never divide by zero or get a tiny scale from an unset pixel size.
-		double pixelSize = kh(*(int*)((IntPtr)t + 96));
+		double pixelSize = GetPixelSize(*(int*)((IntPtr)t + 96));
 		double result;
 		if (Math.Abs(pixelSize) < 1E-07)
 		{
@@ -1667,7 +1667,7 @@ internal unsafe partial class Module1
 		}
 		else
 		{
-			EGAMSObjective eGAMSObjective = qp(t);
+			EGAMSObjective eGAMSObjective = GetObjective(t);
 			double magnification;
 			// Objectives not listed fall back to 40, the same factor as the 400 and 200 cases, so
 			// an unknown objective still yields a finite scale.
@@ -1699,70 +1699,70 @@ internal unsafe partial class Module1
 	/// Destroys and frees the head, then nulls the caller's pointer. A null input only clears the
 	/// pointer.
 	/// </summary>
-	internal unsafe static void qy(CGarnetHead** pInstance)
+	internal unsafe static void Release(CGarnetHead** pInstance)
 	{
 		CGarnetHead* ptr = (CGarnetHead*)(*(int*)pInstance);
 		if (ptr != null)
 		{
 			CGarnetHead* instance = ptr;
-			jl(instance);
+			Destroy(instance);
 			delete(instance);
 		}
 		*(int*)pInstance = 0;
 	}
 
-	internal unsafe static void qz(CGarnetAcquisition** pInstance)
+	internal unsafe static void Release(CGarnetAcquisition** pInstance)
 	{
 		CGarnetAcquisition* ptr = (CGarnetAcquisition*)(*(int*)pInstance);
 		if (ptr != null)
 		{
 			CGarnetAcquisition* instance = ptr;
-			hx(instance);
+			Destroy(instance);
 			delete(instance);
 		}
 		*(int*)pInstance = 0;
 	}
 
-	internal unsafe static void ra(CTimeLapseAcquisition** pInstance)
+	internal unsafe static void Release(CTimeLapseAcquisition** pInstance)
 	{
 		CTimeLapseAcquisition* ptr = (CTimeLapseAcquisition*)(*(int*)pInstance);
 		if (ptr != null)
 		{
 			CTimeLapseAcquisition* instance = ptr;
-			tn(instance);
+			Destroy(instance);
 			delete(instance);
 		}
 		*(int*)pInstance = 0;
 	}
 
-	internal unsafe static void rc(CTiledImageAcquisition** pInstance)
+	internal unsafe static void Release(CTiledImageAcquisition** pInstance)
 	{
 		CTiledImageAcquisition* ptr = (CTiledImageAcquisition*)(*(int*)pInstance);
 		if (ptr != null)
 		{
 			CTiledImageAcquisition* instance = ptr;
-			tf(instance);
+			Destroy(instance);
 			delete(instance);
 		}
 		*(int*)pInstance = 0;
 	}
 
 	/// <summary>
-	/// Copies channels forward through gb and returns the end of the destination range.
+	/// Copies channels forward through Assign and returns the end of the destination range.
 	/// </summary>
-	internal unsafe static CColorChannel* rd(CColorChannel* _First, CColorChannel* _Last, CColorChannel* _Dest)
+	internal unsafe static CColorChannel* Copy(CColorChannel* _First, CColorChannel* _Last, CColorChannel* _Dest)
 	{
 		CColorChannel* ptr = _Dest;
 		CColorChannel* source;
 		for (source = _First; source != _Last; source = (CColorChannel*)((IntPtr)source + 96))
 		{
-			gb(ptr, source);
+			Assign(ptr, source);
 			ptr = (CColorChannel*)((IntPtr)ptr + 96);
 		}
 		return ptr;
 	}
 
-	internal unsafe static CObjLens* rg(CObjLens* t, CObjLens* rhd)
+	internal unsafe static CObjLens* Assign(CObjLens* t, CObjLens* rhd)
 	{
 		we((std.wstring*)t, (std.wstring*)rhd);
 		*((double*)((IntPtr)t + 32)) = *((double*)((IntPtr)rhd + 32));
@@ -1782,7 +1782,7 @@ internal unsafe partial class Module1
 		return *((double*)((IntPtr)t + 32));
 	}
 
-	internal unsafe static EGAMSObjective rj(CObjLens* t)
+	internal unsafe static EGAMSObjective GetObjective(CObjLens* t)
 	{
 		return *(EGAMSObjective*)((IntPtr)t + 40);
 	}
@@ -1799,31 +1799,31 @@ internal unsafe partial class Module1
 		return *(byte*)((IntPtr)t + 45) != 0;
 	}
 
-	internal unsafe static CPosition* rm(CPosition* t)
+	internal unsafe static CPosition* Construct(CPosition* t)
 	{
 		*(long*)t = 0L;
 		*(long*)((IntPtr)t + 8) = 0L;
 		return t;
 	}
 
-	internal unsafe static CPosition* rm(CPosition* t, long X, long Y)
+	internal unsafe static CPosition* Construct(CPosition* t, long X, long Y)
 	{
 		*(long*)t = X;
 		*(long*)((IntPtr)t + 8) = Y;
 		return t;
 	}
 
-	internal unsafe static long rn(CPosition* t)
+	internal unsafe static long GetX(CPosition* t)
 	{
 		return *(long*)t;
 	}
 
-	internal unsafe static long ro(CPosition* t)
+	internal unsafe static long GetY(CPosition* t)
 	{
 		return *(long*)((IntPtr)t + 8);
 	}
 
-	internal unsafe static CRGBCorrection* rp(CRGBCorrection* t)
+	internal unsafe static CRGBCorrection* Construct(CRGBCorrection* t)
 	{
 		*(short*)t = 0;
 		*(short*)((IntPtr)t + 2) = 0;
@@ -1831,7 +1831,7 @@ internal unsafe partial class Module1
 		return t;
 	}
 
-	internal unsafe static CRGBCorrection* rp(CRGBCorrection* t, short nRedCorrection, short nGreenCorrection, short nBlueCorrection)
+	internal unsafe static CRGBCorrection* Construct(CRGBCorrection* t, short nRedCorrection, short nGreenCorrection, short nBlueCorrection)
 	{
 		*(short*)t = (short)((int)nRedCorrection);
 		*(short*)((IntPtr)t + 2) = (short)((int)nGreenCorrection);
@@ -1839,26 +1839,26 @@ internal unsafe partial class Module1
 		return t;
 	}
 
-	internal unsafe static short rq(CRGBCorrection* t)
+	internal unsafe static short GetRedCorrection(CRGBCorrection* t)
 	{
 		return *(short*)t;
 	}
 
-	internal unsafe static short rr(CRGBCorrection* t)
+	internal unsafe static short GetGreenCorrection(CRGBCorrection* t)
 	{
 		return *(short*)((IntPtr)t + 2);
 	}
 
-	internal unsafe static short rs(CRGBCorrection* t)
+	internal unsafe static short GetBlueCorrection(CRGBCorrection* t)
 	{
 		return *(short*)((IntPtr)t + 4);
 	}
 
 	/// <summary>
-	/// Scale settings copy: the vector of doubles at offset 128 goes through sw so it gets its own
+	/// Scale settings copy: the vector of doubles at offset 128 goes through Assign so it gets its own
 	/// buffer.
 	/// </summary>
-	internal unsafe static CScaleSettings* ru(CScaleSettings* t, CScaleSettings* rhd)
+	internal unsafe static CScaleSettings* Assign(CScaleSettings* t, CScaleSettings* rhd)
 	{
 		*(int*)t = *(int*)rhd;
 		we((std.wstring*)((IntPtr)t + 4), (std.wstring*)((IntPtr)rhd + 4));
@@ -1867,7 +1867,7 @@ internal unsafe partial class Module1
 		we((std.wstring*)((IntPtr)t + 64), (std.wstring*)((IntPtr)rhd + 64));
 		we((std.wstring*)((IntPtr)t + 92), (std.wstring*)((IntPtr)rhd + 92));
 		*((double*)((IntPtr)t + 120)) = *((double*)((IntPtr)rhd + 120));
-		sw((std.vector<double>*)((IntPtr)t + 128), (std.vector<double>*)((IntPtr)rhd + 128));
+		Assign((std.vector<double>*)((IntPtr)t + 128), (std.vector<double>*)((IntPtr)rhd + 128));
 		we((std.wstring*)((IntPtr)t + 144), (std.wstring*)((IntPtr)rhd + 144));
 		*((double*)((IntPtr)t + 176)) = *((double*)((IntPtr)rhd + 176));
 		*((double*)((IntPtr)t + 184)) = *((double*)((IntPtr)rhd + 184));
@@ -1889,7 +1889,7 @@ internal unsafe partial class Module1
 		return t;
 	}
 
-	internal unsafe static EScaleStyles rv(CScaleSettings* t)
+	internal unsafe static EScaleStyles GetStyle(CScaleSettings* t)
 	{
 		return *(EScaleStyles*)t;
 	}
@@ -1899,7 +1899,7 @@ internal unsafe partial class Module1
 		return (std.wstring*)((IntPtr)t + 4);
 	}
 
-	internal unsafe static EScalePositions rx(CScaleSettings* t)
+	internal unsafe static EScalePositions GetPosition(CScaleSettings* t)
 	{
 		return *(EScalePositions*)((IntPtr)t + 32);
 	}
@@ -2027,7 +2027,7 @@ internal unsafe partial class Module1
 	/// Vector assignment. Self-assignment is skipped. When the source is empty, the target is
 	/// cleared and no buffer is allocated.
 	/// </summary>
-	internal unsafe static std.vector<double>* sw(std.vector<double>* t, std.vector<double>* _Right)
+	internal unsafe static std.vector<double>* Assign(std.vector<double>* t, std.vector<double>* _Right)
 	{
 		if (t != _Right)
 		{
@@ -2041,7 +2041,7 @@ internal unsafe partial class Module1
 			}
 			if (rightCount == 0)
 			{
-				sx(t);
+				Clear(t);
 			}
 			else
 			{
@@ -2059,7 +2059,7 @@ internal unsafe partial class Module1
 				// source count.
 				if ((uint)rightCount <= (uint)size)
 				{
-					ta((double*)rightBegin, (double*)rightEnd, (double*)begin);
+					Copy((double*)rightBegin, (double*)rightEnd, (double*)begin);
 					uint newRightBegin = (uint)(*(int*)((IntPtr)_Right + 4));
 					int newRightCount;
 					if (newRightBegin == 0)
@@ -2087,21 +2087,21 @@ internal unsafe partial class Module1
 					// the current size, then append the rest at the end.
 					if ((uint)rightCount <= (uint)capacity)
 					{
-						double* middle = (double*)(lq(t) * 8u + rightBegin);
-						ta((double*)rightBegin, middle, (double*)begin);
-						*(int*)((IntPtr)t + 8) = (int)tb(t, middle, (double*)(*(int*)((IntPtr)_Right + 8)), (double*)(*(int*)((IntPtr)t + 8)));
+						double* middle = (double*)(Size(t) * 8u + rightBegin);
+						Copy((double*)rightBegin, middle, (double*)begin);
+						*(int*)((IntPtr)t + 8) = (int)UninitializedCopy(t, middle, (double*)(*(int*)((IntPtr)_Right + 8)), (double*)(*(int*)((IntPtr)t + 8)));
 					}
 					else
 					{
 						// The source is larger than the capacity: free the old buffer and allocate
-						// one exactly the size of the source. If lr gets 0 it allocates nothing.
+						// one exactly the size of the source. If Reserve gets 0 it allocates nothing.
 						if (begin != 0)
 						{
 							delete((void*)begin);
 						}
-						if (lr(t, lq(_Right)))
+						if (Reserve(t, Size(_Right)))
 						{
-							*(int*)((IntPtr)t + 8) = (int)tb(t, (double*)(*(int*)((IntPtr)_Right + 4)), (double*)(*(int*)((IntPtr)_Right + 8)), (double*)(*(int*)((IntPtr)t + 4)));
+							*(int*)((IntPtr)t + 8) = (int)UninitializedCopy(t, (double*)(*(int*)((IntPtr)_Right + 4)), (double*)(*(int*)((IntPtr)_Right + 8)), (double*)(*(int*)((IntPtr)t + 4)));
 						}
 					}
 				}
@@ -2111,12 +2111,12 @@ internal unsafe partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool sy(std.ba* t, std.ba* _Right)
+	internal unsafe static bool NotEqual(std.ba* t, std.ba* _Right)
 	{
 		return ((int)(*(int*)t == *(int*)_Right ? 1 : 0) == 0) ? true : false;
 	}
 
-	internal unsafe static double* ta(double* _First, double* _Last, double* _Dest)
+	internal unsafe static double* Copy(double* _First, double* _Last, double* _Dest)
 	{
 		int count = (int)((nint)_Last - (nint)_First >> 3);
 		int byteCount = count * 8;
@@ -2128,7 +2128,7 @@ internal unsafe partial class Module1
 		return (double*)end;
 	}
 
-	internal unsafe static double* tb(std.vector<double>* t, double* _First, double* _Last, double* _Ptr)
+	internal unsafe static double* UninitializedCopy(std.vector<double>* t, double* _First, double* _Last, double* _Ptr)
 	{
 		uint count = (uint)(int)((nint)_Last - (nint)_First >> 3);
 		int byteCount = (int)count * 8;
@@ -2140,7 +2140,7 @@ internal unsafe partial class Module1
 		return (double*)end;
 	}
 
-	internal unsafe static CTiledImageAcquisition* te(CTiledImageAcquisition* t, void* pData, uint nSize)
+	internal unsafe static CTiledImageAcquisition* Construct(CTiledImageAcquisition* t, void* pData, uint nSize)
 	{
 		bool completed = false;
 		CTiledImageAcquisition.CImpl* ptr = (CTiledImageAcquisition.CImpl*)@new(4u);
@@ -2149,7 +2149,7 @@ internal unsafe partial class Module1
 		{
 			if (ptr != null)
 			{
-				impl = td(ptr, pData, nSize);
+				impl = Construct(ptr, pData, nSize);
 				completed = true;
 			}
 			else
@@ -2169,7 +2169,7 @@ internal unsafe partial class Module1
 		return t;
 	}
 
-	internal unsafe static void tf(CTiledImageAcquisition* t)
+	internal unsafe static void Destroy(CTiledImageAcquisition* t)
 	{
 		CTiledImageAcquisition.CImpl* ptr = (CTiledImageAcquisition.CImpl*)(*(int*)t);
 		if (ptr != null)
@@ -2182,14 +2182,14 @@ internal unsafe partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static void tk(bn* t)
+	internal unsafe static void Destroy(bn* t)
 	{
 		GCHandle handle = (GCHandle)new IntPtr(*(int*)t);
 		handle.Free();
 		*(int*)t = 0;
 	}
 
-	internal unsafe static CTimeLapseAcquisition* tm(CTimeLapseAcquisition* t, void* pData, uint nSize)
+	internal unsafe static CTimeLapseAcquisition* Construct(CTimeLapseAcquisition* t, void* pData, uint nSize)
 	{
 		bool completed = false;
 		CTimeLapseAcquisition.CImpl* ptr = (CTimeLapseAcquisition.CImpl*)@new(4u);
@@ -2198,7 +2198,7 @@ internal unsafe partial class Module1
 		{
 			if (ptr != null)
 			{
-				impl = tl(ptr, pData, nSize);
+				impl = Construct(ptr, pData, nSize);
 				completed = true;
 			}
 			else
@@ -2218,7 +2218,7 @@ internal unsafe partial class Module1
 		return t;
 	}
 
-	internal unsafe static void tn(CTimeLapseAcquisition* t)
+	internal unsafe static void Destroy(CTimeLapseAcquisition* t)
 	{
 		CTimeLapseAcquisition.CImpl* ptr = (CTimeLapseAcquisition.CImpl*)(*(int*)t);
 		if (ptr != null)
@@ -2231,29 +2231,29 @@ internal unsafe partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static void ts(bo* t)
+	internal unsafe static void Destroy(bo* t)
 	{
 		GCHandle handle = (GCHandle)new IntPtr(*(int*)t);
 		handle.Free();
 		*(int*)t = 0;
 	}
 
-	internal unsafe static CWhiteBalanceSetting* tt(CWhiteBalanceSetting* t)
+	internal unsafe static CWhiteBalanceSetting* Construct(CWhiteBalanceSetting* t)
 	{
-		he((CGACAMBalance*)t);
+		Construct((CGACAMBalance*)t);
 		*(sbyte*)((IntPtr)t + 24) = 0;
 		return t;
 	}
 
 	[SpecialName]
-	internal unsafe static CWhiteBalanceSetting* tt(CWhiteBalanceSetting* t, CWhiteBalanceSetting* rhd)
+	internal unsafe static CWhiteBalanceSetting* Construct(CWhiteBalanceSetting* t, CWhiteBalanceSetting* rhd)
 	{
-		he((CGACAMBalance*)t);
-		tu(t, rhd);
+		Construct((CGACAMBalance*)t);
+		Assign(t, rhd);
 		return t;
 	}
 
-	internal unsafe static CGACAMBalance* tv(CWhiteBalanceSetting* t)
+	internal unsafe static CGACAMBalance* AsBalance(CWhiteBalanceSetting* t)
 	{
 		return (CGACAMBalance*)t;
 	}
@@ -2265,7 +2265,7 @@ internal unsafe partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static void ug(bp* t)
+	internal unsafe static void Destroy(bp* t)
 	{
 		GCHandle handle = (GCHandle)new IntPtr(*(int*)t);
 		handle.Free();
@@ -2273,7 +2273,7 @@ internal unsafe partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool uh()
+	internal unsafe static bool IsSafeForManagedCode()
 	{
 		// A reason of 0xFFFFFFFF means the native entry point has not recorded one.
 		int dllMainReasonSet;
@@ -2323,25 +2323,25 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static int ui(void* cookie)
+	internal unsafe static int DoNothing(void* cookie)
 	{
 		GC.KeepAlive(2147483647);
 		return 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool ul()
+	internal static bool NeedsInitialization()
 	{
 		int shouldInitialize;
 		// Initialize when this is the default domain and it has not started yet, or when it is
 		// another domain whose native startup state is still uninitialized.
-		if (uj() && !Module1.fb)
+		if (IsDefaultDomain() && !Module1.fb)
 		{
 			shouldInitialize = 1;
 		}
 		else
 		{
-			if (uk() && !Module1.fd && Module1.__native_startup_state == __enative_startup_state.__uninitialized)
+			if (IsOtherDomain() && !Module1.fd && Module1.__native_startup_state == __enative_startup_state.__uninitialized)
 			{
 				shouldInitialize = 1;
 			}
@@ -2355,12 +2355,12 @@ internal unsafe partial class Module1
 
 	internal static void un()
 	{
-		Module1.et = 0;
+		Module1.Initialized = 0;
 	}
 
 	internal static void uo()
 	{
-		Module1.ej = 0;
+		Module1.Uninitialized = 0;
 	}
 
 	internal static void up()
@@ -2388,25 +2388,25 @@ internal unsafe partial class Module1
 		Module1.em = Progress.State.Ready;
 	}
 
-	internal unsafe static void uv(LanguageSupport* t)
+	internal unsafe static void InitializeDefaultAppDomain(LanguageSupport* t)
 	{
-		vl((bq*)t, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-		um();
+		SetMessage((bq*)t, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+		InitializeDefaultDomain();
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static void uz(LanguageSupport* t)
+	internal unsafe static void RegisterUnload(LanguageSupport* t)
 	{
-		vl((bq*)t, "The C++ module failed to load during registration for the unload events.\n");
-		wq(ve);
+		SetMessage((bq*)t, "The C++ module failed to load during registration for the unload events.\n");
+		wq(DomainUnload);
 	}
 
-	internal static void vb()
+	internal static void RunAppDomainExit()
 	{
 		_app_exit_callback();
 	}
 
-	internal unsafe static int vc(void* cookie)
+	internal unsafe static int UninitializeDefaultDomain(void* cookie)
 	{
 		_exit_callback();
 		Module1.fb = false;
@@ -2422,33 +2422,33 @@ internal unsafe partial class Module1
 
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	[PrePrepareMethod]
-	internal static void ve(object source, EventArgs arguments)
+	internal static void DomainUnload(object source, EventArgs arguments)
 	{
-		// Only the first unload event does the work; Exchange on ej blocks a second run, and
-		// nothing happens unless et is set.
-		if (Module1.et != 0 && System.Threading.Interlocked.Exchange(ref Module1.ej, 1) == 0)
+		// Only the first unload event does the work; Exchange on Uninitialized blocks a second run, and
+		// nothing happens unless Initialized is set.
+		if (Module1.Initialized != 0 && System.Threading.Interlocked.Exchange(ref Module1.Uninitialized, 1) == 0)
 		{
-			// Only the last reference also runs the domain-wide cleanup in vd.
-			bool isLastReference = System.Threading.Interlocked.Decrement(ref Module1.fe) == 0;
+			// Only the last reference also runs the domain-wide cleanup in UninitializeDefaultDomain.
+			bool isLastReference = System.Threading.Interlocked.Decrement(ref Module1.ReferenceCount) == 0;
 			_app_exit_callback();
 			if (isLastReference)
 			{
-				vd();
+				UninitializeDefaultDomain();
 			}
 		}
 	}
 
 	[DebuggerStepThrough]
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-	internal unsafe static void vf(LanguageSupport* t, Exception innerException)
+	internal unsafe static void Cleanup(LanguageSupport* t, Exception innerException)
 	{
 		try
 		{
-			bool isLastReference = System.Threading.Interlocked.Decrement(ref Module1.fe) == 0;
-			vb();
+			bool isLastReference = System.Threading.Interlocked.Decrement(ref Module1.ReferenceCount) == 0;
+			RunAppDomainExit();
 			if (isLastReference)
 			{
-				vd();
+				UninitializeDefaultDomain();
 			}
 		}
 		catch (Exception ex)
@@ -2463,7 +2463,7 @@ internal unsafe partial class Module1
 
 	[DebuggerStepThrough]
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-	internal unsafe static void vg(LanguageSupport* t)
+	internal unsafe static void Initialize(LanguageSupport* t)
 	{
 		// Set in a finally block inside a constrained region, so the reference count and the flag
 		// change together even if an asynchronous exception occurs.
@@ -2471,60 +2471,60 @@ internal unsafe partial class Module1
 		System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
-			vl((bq*)t, "The C++ module failed to load.\n");
+			SetMessage((bq*)t, "The C++ module failed to load.\n");
 			System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
 			try
 			{
 			}
 			finally
 			{
-				System.Threading.Interlocked.Increment(ref Module1.fe);
+				System.Threading.Interlocked.Increment(ref Module1.ReferenceCount);
 				InitializationBlock = true;
 			}
-			va(t);
+			InitializeDomain(t);
 		}
 		catch (Exception ex)
 		{
 			// Undo the count only if it was taken, then report the failure with the message stored
-			// by the last vl call.
+			// by the last SetMessage call.
 			if (InitializationBlock)
 			{
-				vf(t, ex);
+				Cleanup(t, ex);
 			}
-			wn(vm((bq*)t), ex);
+			wn(GetMessage((bq*)t), ex);
 		}
 		catch
 		{
 			if (InitializationBlock)
 			{
-				vf(t, null);
+				Cleanup(t, null);
 			}
-			wn(vm((bq*)t), null);
+			wn(GetMessage((bq*)t), null);
 		}
 	}
 
-	internal unsafe static LanguageSupport* vh(LanguageSupport* t)
+	internal unsafe static LanguageSupport* Construct(LanguageSupport* t)
 	{
-		vj((bq*)t);
+		Construct((bq*)t);
 		return t;
 	}
 
-	internal unsafe static void vi(LanguageSupport* t)
+	internal unsafe static void Destroy(LanguageSupport* t)
 	{
-		vk((bq*)t);
+		Destroy((bq*)t);
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static bq* vj(bq* t)
+	internal unsafe static bq* Construct(bq* t)
 	{
-		// The handle starts with a null target; vl later sets it to the current failure message.
+		// The handle starts with a null target; SetMessage later sets it to the current failure message.
 		System.IntPtr value = (System.IntPtr)GCHandle.Alloc(null);
 		*(int*)t = (int)value.ToPointer();
 		return t;
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static void vk(bq* t)
+	internal unsafe static void Destroy(bq* t)
 	{
 		GCHandle handle = (GCHandle)new IntPtr(*(int*)t);
 		handle.Free();
@@ -2532,25 +2532,25 @@ internal unsafe partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static bq* vl(bq* t, string message)
+	internal unsafe static bq* SetMessage(bq* t, string message)
 	{
 		GCHandle handle = (GCHandle)new IntPtr(*(int*)t);
 		handle.Target = message;
 		return t;
 	}
 
-	internal unsafe static string vm(bq* t)
+	internal unsafe static string GetMessage(bq* t)
 	{
 		GCHandle handle = (GCHandle)new IntPtr(*(int*)t);
 		return (string)handle.Target;
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static ValueType vo()
+	internal unsafe static ValueType GetLockHandle()
 	{
-		if (Module1.fo != null)
+		if (Module1.LockHandle != null)
 		{
-			System.IntPtr pointer = new System.IntPtr(Module1.fo);
+			System.IntPtr pointer = new System.IntPtr(Module1.LockHandle);
 			return (ValueType)GCHandle.FromIntPtr(pointer);
 		}
 		return null;
@@ -2558,10 +2558,10 @@ internal unsafe partial class Module1
 
 	[DebuggerStepThrough]
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool vs()
+	internal static bool IsLockSet()
 	{
 		int hasHandle;
-		if (vq() == null)
+		if (GetLock() == null)
 		{
 			hasHandle = 0;
 		}
@@ -2573,36 +2573,36 @@ internal unsafe partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static void vt()
+	internal unsafe static void AddRef()
 	{
 		// When no handle exists yet, create one and restart the count; every call then adds one
-		// reference, which vv releases.
-		if (!vs())
+		// reference, which RemoveRef releases.
+		if (!IsLockSet())
 		{
 			object gcHandleValue = new object();
-			Module1.fo = null;
-			vp(gcHandleValue);
-			Module1.fp = 0;
+			Module1.LockHandle = null;
+			SetLock(gcHandleValue);
+			Module1.LockCount = 0;
 		}
-		Module1.fp++;
+		Module1.LockCount++;
 	}
 
 	[DebuggerStepThrough]
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool vu()
+	internal static bool TryAddRef()
 	{
-		vt();
-		return vs();
+		AddRef();
+		return IsLockSet();
 	}
 
 	[DebuggerStepThrough]
-	internal static void vv()
+	internal static void RemoveRef()
 	{
-		Module1.fp--;
+		Module1.LockCount--;
 		// The handle is released only when the count falls back to zero.
-		if (Module1.fp == 0)
+		if (Module1.LockCount == 0)
 		{
-			vr();
+			FreeLock();
 		}
 	}
 
@@ -2611,14 +2611,14 @@ internal unsafe partial class Module1
 	{
 		bool expected = true;
 		int result = 0;
-		if (vu() == expected)
+		if (TryAddRef() == expected)
 		{
 			// 128 bytes hold 32 four-byte entries, matching the list size of 32. The pointer is
 			// stored encoded and must be decoded before use.
 			IntPtr intPtr = Marshal.AllocHGlobal(128);
-			Module1.fm = (delegate*<void>*)_encode_pointer((void*)intPtr);
-			Module1.fn = Module1.fm;
-			Module1.fl = 32u;
+			Module1.__onexitbegin_m = (delegate*<void>*)_encode_pointer((void*)intPtr);
+			Module1.__onexitend_m = Module1.__onexitbegin_m;
+			Module1.__exit_list_size = 32u;
 			result = 1;
 		}
 		return result;
@@ -2628,28 +2628,28 @@ internal unsafe partial class Module1
 	internal unsafe static int _initatexit_app_domain()
 	{
 		bool expected = true;
-		if (vu() == expected)
+		if (TryAddRef() == expected)
 		{
 			IntPtr intPtr = Marshal.AllocHGlobal(128);
 			Module1.__onexitbegin_app_domain = (delegate*<void>*)_encode_pointer((void*)intPtr);
 			Module1.__onexitend_app_domain = Module1.__onexitbegin_app_domain;
 			Module1.__exit_list_size_app_domain = 32u;
 		}
-		// Always returns 1, even when vu fails; _initatexit_m instead returns 0 in that case.
+		// Always returns 1, even when TryAddRef fails; _initatexit_m instead returns 0 in that case.
 		return 1;
 	}
 
 	[DebuggerStepThrough]
-	internal static ModuleHandle vw()
+	internal static ModuleHandle GetModuleHandle()
 	{
 		return typeof(ThisModule).Module.ModuleHandle;
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static delegate*<void*> vx(delegate*<void*> methodToken)
+	internal unsafe static delegate*<void*> ResolveMethod(delegate*<void*> methodToken)
 	{
 		// The token is resolved against this module's handle to get a callable native function
 		// pointer.
-		return (delegate*<void*>)vw().ResolveMethodHandle((int)methodToken).GetFunctionPointer().ToPointer();
+		return (delegate*<void*>)GetModuleHandle().ResolveMethodHandle((int)methodToken).GetFunctionPointer().ToPointer();
 	}
 }

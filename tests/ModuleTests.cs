@@ -7,9 +7,9 @@ public unsafe class ModuleTests
 	[Fact]
 	public void FirstUseStartsTheModule()
 	{
-		Assert.Equal(1, Module1.et);
-		Assert.True(Module1.fe >= 1);
-		Assert.True(Module1.fm != null);
+		Assert.Equal(1, Module1.Initialized);
+		Assert.True(Module1.ReferenceCount >= 1);
+		Assert.True(Module1.__onexitbegin_m != null);
 		Assert.True(Module1.__onexitbegin_app_domain != null);
 		Assert.Equal(32u, Module1.__exit_list_size_app_domain);
 	}
@@ -37,24 +37,24 @@ public unsafe class ModuleTests
 			entries[1] = Module1._encode_pointer((delegate*<void>)&Second);
 			Module1.__onexitend_app_domain = Module1._encode_pointer(entries + 2);
 			ran = "";
-			Module1.ve(null, null);
+			Module1.DomainUnload(null, null);
 			Assert.Equal("second first", ran.Trim());
-			Assert.Equal(1, Module1.ej);
-			Assert.True(Module1.fm == null);
+			Assert.Equal(1, Module1.Uninitialized);
+			Assert.True(Module1.__onexitbegin_m == null);
 			Assert.True(Module1.__onexitbegin_app_domain == null);
-			Assert.Null(Module1.vq());
-			int references = Module1.fe;
-			Module1.ve(null, null);
-			Assert.Equal(references, Module1.fe);
-			Assert.Equal(1, Module1.ej);
+			Assert.Null(Module1.GetLock());
+			int references = Module1.ReferenceCount;
+			Module1.DomainUnload(null, null);
+			Assert.Equal(references, Module1.ReferenceCount);
+			Assert.Equal(1, Module1.Uninitialized);
 		}
 		finally
 		{
 			// Start again as the module's own start does, for the tests that follow.
 			LanguageSupport languageSupport;
-			Module1.vh(&languageSupport);
-			Module1.vg(&languageSupport);
-			Module1.vi(&languageSupport);
+			Module1.Construct(&languageSupport);
+			Module1.Initialize(&languageSupport);
+			Module1.Destroy(&languageSupport);
 		}
 	}
 
@@ -63,10 +63,10 @@ public unsafe class ModuleTests
 	private static void StartInSecondDomain()
 	{
 		int* seen = (int*)(IntPtr)AppDomain.CurrentDomain.GetData("seen");
-		seen[0] = Module1.et;
+		seen[0] = Module1.Initialized;
 		AppDomain.CurrentDomain.DomainUnload += (source, arguments) =>
 		{
-			seen[1] = Module1.ej;
+			seen[1] = Module1.Uninitialized;
 			seen[2] = Module1.__onexitbegin_app_domain == null ? 1 : 0;
 		};
 	}
@@ -94,21 +94,21 @@ public unsafe class ModuleTests
 		bool fb = Module1.fb, fd = Module1.fd;
 		try
 		{
-			Assert.True(Module1.uh());
+			Assert.True(Module1.IsSafeForManagedCode());
 			Module1.__native_dllmain_reason = 1u;
-			Assert.False(Module1.uh());
+			Assert.False(Module1.IsSafeForManagedCode());
 			Module1.__native_dllmain_reason = 0u;
-			Assert.False(Module1.uh());
+			Assert.False(Module1.IsSafeForManagedCode());
 			Module1.__native_dllmain_reason = 2u;
-			Assert.True(Module1.uh());
+			Assert.True(Module1.IsSafeForManagedCode());
 			Module1.__native_dllmain_reason = 1u;
 			Module1.__native_vcclrit_reason = 1u;
-			Assert.True(Module1.uh());
+			Assert.True(Module1.IsSafeForManagedCode());
 
 			Module1.fb = Module1.fd = true;
-			Assert.False(Module1.ul());
+			Assert.False(Module1.NeedsInitialization());
 			Module1.fb = Module1.fd = false;
-			Assert.True(Module1.ul());
+			Assert.True(Module1.NeedsInitialization());
 		}
 		finally
 		{

@@ -13,7 +13,7 @@ public unsafe class RecordTests
 		byte[] record = Native.Record(string.Format(System.Globalization.CultureInfo.InvariantCulture, Head, pixelSize, objective));
 		fixed (byte* data = record)
 		{
-			return Module1.qj(Native.New<CLoadGarnetTIF>(100u), handler, data, (uint)record.Length);
+			return Module1.Construct(Native.New<CLoadGarnetTIF>(100u), handler, data, (uint)record.Length);
 		}
 	}
 
@@ -24,14 +24,14 @@ public unsafe class RecordTests
 		int acquisition;
 		fixed (byte* data = record)
 		{
-			acquisition = (int)Module1.hw(Native.New<CGarnetAcquisition>(4u), data, (uint)record.Length);
+			acquisition = (int)Module1.Construct(Native.New<CGarnetAcquisition>(4u), data, (uint)record.Length);
 		}
-		CPosition* position = Module1.ht((CGarnetAcquisition.CImpl*)*(int*)acquisition, Native.New<CPosition>(16u));
-		Assert.Equal(120L, Module1.rn(position));
-		Assert.Equal(-45L, Module1.ro(position));
-		Module1.qz((CGarnetAcquisition**)&acquisition);
+		CPosition* position = Module1.GetXYStagePosition((CGarnetAcquisition.CImpl*)*(int*)acquisition, Native.New<CPosition>(16u));
+		Assert.Equal(120L, Module1.GetX(position));
+		Assert.Equal(-45L, Module1.GetY(position));
+		Module1.Release((CGarnetAcquisition**)&acquisition);
 		Assert.Equal(0, acquisition);
-		Module1.qz((CGarnetAcquisition**)&acquisition);
+		Module1.Release((CGarnetAcquisition**)&acquisition);
 		Assert.Equal(0, acquisition);
 	}
 
@@ -40,13 +40,13 @@ public unsafe class RecordTests
 	{
 		CLoadGarnetTIF* loader = Loader(null, 0.1, 0);
 		CGarnetHead.CImpl* head = (CGarnetHead.CImpl*)*(int*)*(int*)((IntPtr)loader + 96);
-		CRGBCorrection* rgb = Module1.iv(head, Native.New<CRGBCorrection>(6u));
-		Assert.Equal(new short[] { 12, -3, 7 }, new[] { Module1.rq(rgb), Module1.rr(rgb), Module1.rs(rgb) });
-		CGACAMLuminance* level = Module1.iw(head, Native.New<CGACAMLuminance>(32u));
-		Assert.True(Module1.hk(level));
-		Assert.Equal(1.2, Module1.hl(level));
-		Assert.Equal(new[] { 250, 5, 240, 10 }, new[] { Module1.hm(level), Module1.hn(level), Module1.ho(level), Module1.hp(level) });
-		Module1.qk(loader);
+		CRGBCorrection* rgb = Module1.GetRGBCorrection(head, Native.New<CRGBCorrection>(6u));
+		Assert.Equal(new short[] { 12, -3, 7 }, new[] { Module1.GetRedCorrection(rgb), Module1.GetGreenCorrection(rgb), Module1.GetBlueCorrection(rgb) });
+		CGACAMLuminance* level = Module1.GetLevelCorrection(head, Native.New<CGACAMLuminance>(32u));
+		Assert.True(Module1.GetEffect(level));
+		Assert.Equal(1.2, Module1.GetInGamma(level));
+		Assert.Equal(new[] { 250, 5, 240, 10 }, new[] { Module1.GetInHighLight(level), Module1.GetInShadow(level), Module1.GetOutHighLight(level), Module1.GetOutShadow(level) });
+		Module1.Destroy(loader);
 		Assert.Equal(0, *(int*)((IntPtr)loader + 96));
 	}
 
@@ -58,16 +58,16 @@ public unsafe class RecordTests
 		int tiledImage, lapse;
 		fixed (byte* data = tiled)
 		{
-			tiledImage = (int)Module1.te(Native.New<CTiledImageAcquisition>(4u), data, (uint)tiled.Length);
+			tiledImage = (int)Module1.Construct(Native.New<CTiledImageAcquisition>(4u), data, (uint)tiled.Length);
 		}
 		fixed (byte* data = timeLapse)
 		{
-			lapse = (int)Module1.tm(Native.New<CTimeLapseAcquisition>(4u), data, (uint)timeLapse.Length);
+			lapse = (int)Module1.Construct(Native.New<CTimeLapseAcquisition>(4u), data, (uint)timeLapse.Length);
 		}
 		Assert.IsType<garnet.TiledImageAcquisition>(GCHandle.FromIntPtr((IntPtr)(*(int*)*(int*)tiledImage)).Target);
 		Assert.IsType<garnet.TimeLapseAcquisition>(GCHandle.FromIntPtr((IntPtr)(*(int*)*(int*)lapse)).Target);
-		Module1.rc((CTiledImageAcquisition**)&tiledImage);
-		Module1.ra((CTimeLapseAcquisition**)&lapse);
+		Module1.Release((CTiledImageAcquisition**)&tiledImage);
+		Module1.Release((CTimeLapseAcquisition**)&lapse);
 		Assert.Equal(0, tiledImage);
 		Assert.Equal(0, lapse);
 	}
@@ -76,7 +76,7 @@ public unsafe class RecordTests
 	public void HandleHoldersFreeTheirHandle()
 	{
 		int* holder = Native.New<int>(4u);
-		Action<IntPtr>[] releases = { t => Module1.il((x*)t), t => Module1.ky((ar*)t), t => Module1.tk((bn*)t), t => Module1.ts((bo*)t), t => Module1.ug((bp*)t) };
+		Action<IntPtr>[] releases = { t => Module1.Destroy((x*)t), t => Module1.Destroy((ar*)t), t => Module1.Destroy((bn*)t), t => Module1.Destroy((bo*)t), t => Module1.Destroy((bp*)t) };
 		foreach (Action<IntPtr> release in releases)
 		{
 			*holder = (int)(IntPtr)GCHandle.Alloc(new object());
@@ -93,16 +93,16 @@ public unsafe class RecordTests
 	public void ScaleFollowsTheObjective(int objective, double scale)
 	{
 		CLoadGarnetTIF* loader = Loader(null, 0.1, objective);
-		Assert.Equal(scale, Module1.qq(loader), 12);
-		Module1.qk(loader);
+		Assert.Equal(scale, Module1.GetScale(loader), 12);
+		Module1.Destroy(loader);
 	}
 
 	[Fact]
 	public void ScaleOfAnUnsetPixelSizeIsTheLargestDouble()
 	{
 		CLoadGarnetTIF* loader = Loader(null, 5E-08, 1);
-		Assert.Equal(double.MaxValue, Module1.qq(loader));
-		Module1.qk(loader);
+		Assert.Equal(double.MaxValue, Module1.GetScale(loader));
+		Module1.Destroy(loader);
 	}
 
 	[Fact]
@@ -112,12 +112,12 @@ public unsafe class RecordTests
 		*(int*)handler = 7;
 		CLoadGarnetTIF* loader = Loader(handler, 0.1, 0);
 		Assert.Equal(IOHRESULT.IOERR_NONE, Module1.iohGetLastError(handler));
-		Assert.False(Module1.ql(loader, (IOHRESULT)7));
+		Assert.False(Module1.SetResult(loader, (IOHRESULT)7));
 		Assert.Equal((IOHRESULT)7, Module1.iohGetLastError(handler));
 		*(int*)((IntPtr)loader + 4) = 0;
-		Assert.True(Module1.ql(loader, IOHRESULT.IOERR_NONE));
-		Assert.False(Module1.ql(loader, (IOHRESULT)7));
+		Assert.True(Module1.SetResult(loader, IOHRESULT.IOERR_NONE));
+		Assert.False(Module1.SetResult(loader, (IOHRESULT)7));
 		Assert.Equal((IOHRESULT)7, Module1.iohGetLastError(handler));
-		Module1.qk(loader);
+		Module1.Destroy(loader);
 	}
 }
