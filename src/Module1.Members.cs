@@ -29,10 +29,10 @@ internal unsafe partial class Module1
 	internal static unsafe void* __onexitend_m;
 
 	[FixedAddressValueType]
-	internal static uint __native_dllmain_reason = 0xFFFFFFFFu;
+	internal static uint __native_dllmain_reason = uint.MaxValue;
 
 	[FixedAddressValueType]
-	internal static uint __native_vcclrit_reason = 0xFFFFFFFFu;
+	internal static uint __native_vcclrit_reason = uint.MaxValue;
 
 	[FixedAddressValueType]
 	internal static __enative_startup_state __native_startup_state;

@@ -739,14 +739,10 @@ internal unsafe partial class Module1
 
 	internal unsafe static CPosition* GetXYStagePosition(CGarnetAcquisition.CImpl* t, CPosition* result)
 	{
-		// Both handles wrap the same pointer at offset 0, so X and Y come from one managed
-		// acquisition object.
-		GCHandle firstHandle = (GCHandle)new IntPtr(*(int*)t);
-		GarnetAcquisition garnetAcquisition = (GarnetAcquisition)firstHandle.Target;
-		GCHandle secondHandle = (GCHandle)new IntPtr(*(int*)t);
-		GarnetAcquisition garnetAcquisition2 = (GarnetAcquisition)secondHandle.Target;
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)t);
+		GarnetAcquisition garnetAcquisition = (GarnetAcquisition)handle.Target;
 		// X and Y are widened to 64 bits to fill the two 8-byte fields of the position.
-		Construct(result, garnetAcquisition2.XYStagePositionValue.X, garnetAcquisition.XYStagePositionValue.Y);
+		Construct(result, garnetAcquisition.XYStagePositionValue.X, garnetAcquisition.XYStagePositionValue.Y);
 		return result;
 	}
 
@@ -812,29 +808,16 @@ internal unsafe partial class Module1
 
 	internal unsafe static CRGBCorrection* GetRGBCorrection(CGarnetHead.CImpl* t, CRGBCorrection* result)
 	{
-		// All three handles read the same slot, so the red, green and blue values come from one
-		// head object.
 		GCHandle handle = (GCHandle)new IntPtr(*(int*)t);
 		GarnetHead garnetHead = (GarnetHead)handle.Target;
-		GCHandle handle2 = (GCHandle)new IntPtr(*(int*)t);
-		GarnetHead garnetHead2 = (GarnetHead)handle2.Target;
-		GCHandle handle3 = (GCHandle)new IntPtr(*(int*)t);
-		GarnetHead garnetHead3 = (GarnetHead)handle3.Target;
-		Construct(result, garnetHead3.RGBCorrectionValue.RedCorrection, garnetHead2.RGBCorrectionValue.GreenCorrection, garnetHead.RGBCorrectionValue.BlueCorrection);
+		Construct(result, garnetHead.RGBCorrectionValue.RedCorrection, garnetHead.RGBCorrectionValue.GreenCorrection, garnetHead.RGBCorrectionValue.BlueCorrection);
 		return result;
 	}
 
 	internal unsafe static CGACAMLuminance* GetLevelCorrection(CGarnetHead.CImpl* t, CGACAMLuminance* result)
 	{
-		// Six separate reads of LevelCorrectionValue return copies of one struct; each supplies a
-		// single field to Construct.
 		GACAMLuminance levelCorrectionValue = ((GarnetHead)((GCHandle)new IntPtr(*(int*)t)).Target).LevelCorrectionValue;
-		GACAMLuminance levelCorrectionValue2 = ((GarnetHead)((GCHandle)new IntPtr(*(int*)t)).Target).LevelCorrectionValue;
-		GACAMLuminance levelCorrectionValue3 = ((GarnetHead)((GCHandle)new IntPtr(*(int*)t)).Target).LevelCorrectionValue;
-		GACAMLuminance levelCorrectionValue4 = ((GarnetHead)((GCHandle)new IntPtr(*(int*)t)).Target).LevelCorrectionValue;
-		GACAMLuminance levelCorrectionValue5 = ((GarnetHead)((GCHandle)new IntPtr(*(int*)t)).Target).LevelCorrectionValue;
-		GACAMLuminance levelCorrectionValue6 = ((GarnetHead)((GCHandle)new IntPtr(*(int*)t)).Target).LevelCorrectionValue;
-		Construct(result, levelCorrectionValue6.bEffect, levelCorrectionValue5.dInGamma, levelCorrectionValue4.lInHighLight, levelCorrectionValue3.lInShadow, levelCorrectionValue2.lOutHighLight, levelCorrectionValue.lOutShadow);
+		Construct(result, levelCorrectionValue.bEffect, levelCorrectionValue.dInGamma, levelCorrectionValue.lInHighLight, levelCorrectionValue.lInShadow, levelCorrectionValue.lOutHighLight, levelCorrectionValue.lOutShadow);
 		return result;
 	}
 
@@ -1051,9 +1034,9 @@ internal unsafe partial class Module1
 		{
 			do
 			{
-				*((double*)ptr) = *((double*)_Val);
+				*ptr = *_Val;
 				remaining--;
-				ptr += 8 / 8;
+				ptr++;
 			}
 			while (remaining > 0u);
 		}
@@ -1453,7 +1436,7 @@ internal unsafe partial class Module1
 		{
 			memmove_s(ptr, (uint)byteCount, _First, (uint)byteCount);
 		}
-		return (double*)ptr;
+		return ptr;
 	}
 
 	/// <summary>
@@ -1541,8 +1524,6 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal unsafe static void Construct(std.allocator<CObjLens>* t, CObjLens* _Ptr, CObjLens* _Val)
 	{
-		CObjLens* target = _Ptr;
-		void* place = _Ptr;
 		bool completed = false;
 		try
 		{
@@ -1560,15 +1541,13 @@ internal unsafe partial class Module1
 		{
 			if (!completed)
 			{
-				delete(target, place);
+				delete(_Ptr, _Ptr);
 			}
 		}
 	}
 
 	internal unsafe static void Construct(std.allocator<CColorChannel>* t, CColorChannel* _Ptr, CColorChannel* _Val)
 	{
-		CColorChannel* target = _Ptr;
-		void* place = _Ptr;
 		bool completed = false;
 		try
 		{
@@ -1586,7 +1565,7 @@ internal unsafe partial class Module1
 		{
 			if (!completed)
 			{
-				delete(target, place);
+				delete(_Ptr, _Ptr);
 			}
 		}
 	}
@@ -1595,31 +1574,31 @@ internal unsafe partial class Module1
 	internal unsafe static bool NotEqual(std.z* t, std.z* _Right)
 	{
 		// Inequality of two iterators: true when their stored pointers differ.
-		return ((int)(*(int*)t == *(int*)_Right ? 1 : 0) == 0) ? true : false;
+		return *(int*)t != *(int*)_Right;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool NotEqual(std.ab* t, std.ab* _Right)
 	{
-		return ((int)(*(int*)t == *(int*)_Right ? 1 : 0) == 0) ? true : false;
+		return *(int*)t != *(int*)_Right;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool NotEqual(std.ae* t, std.ae* _Right)
 	{
-		return ((int)(*(int*)t == *(int*)_Right ? 1 : 0) == 0) ? true : false;
+		return *(int*)t != *(int*)_Right;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool NotEqual(std.ag* t, std.ag* _Right)
 	{
-		return ((int)(*(int*)t == *(int*)_Right ? 1 : 0) == 0) ? true : false;
+		return *(int*)t != *(int*)_Right;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool NotEqual(std.ai* t, std.ai* _Right)
 	{
-		return ((int)(*(int*)t == *(int*)_Right ? 1 : 0) == 0) ? true : false;
+		return *(int*)t != *(int*)_Right;
 	}
 
 	/// <summary>
@@ -1652,7 +1631,7 @@ internal unsafe partial class Module1
 		}
 		// Returns true only for IOERR_NONE, so callers can chain "set error and test" in one
 		// expression.
-		return (iohResult == IOHRESULT.IOERR_NONE) ? true : false;
+		return iohResult == IOHRESULT.IOERR_NONE;
 	}
 
 	internal unsafe static double GetScale(CLoadGarnetTIF* t)
@@ -1663,7 +1642,7 @@ internal unsafe partial class Module1
 		double result;
 		if (Math.Abs(pixelSize) < 1E-07)
 		{
-			result = 1.7976931348623157E+308;
+			result = double.MaxValue;
 		}
 		else
 		{
@@ -1704,9 +1683,8 @@ internal unsafe partial class Module1
 		CGarnetHead* ptr = (CGarnetHead*)(*(int*)pInstance);
 		if (ptr != null)
 		{
-			CGarnetHead* instance = ptr;
-			Destroy(instance);
-			delete(instance);
+			Destroy(ptr);
+			delete(ptr);
 		}
 		*(int*)pInstance = 0;
 	}
@@ -1716,9 +1694,8 @@ internal unsafe partial class Module1
 		CGarnetAcquisition* ptr = (CGarnetAcquisition*)(*(int*)pInstance);
 		if (ptr != null)
 		{
-			CGarnetAcquisition* instance = ptr;
-			Destroy(instance);
-			delete(instance);
+			Destroy(ptr);
+			delete(ptr);
 		}
 		*(int*)pInstance = 0;
 	}
@@ -1728,9 +1705,8 @@ internal unsafe partial class Module1
 		CTimeLapseAcquisition* ptr = (CTimeLapseAcquisition*)(*(int*)pInstance);
 		if (ptr != null)
 		{
-			CTimeLapseAcquisition* instance = ptr;
-			Destroy(instance);
-			delete(instance);
+			Destroy(ptr);
+			delete(ptr);
 		}
 		*(int*)pInstance = 0;
 	}
@@ -1740,9 +1716,8 @@ internal unsafe partial class Module1
 		CTiledImageAcquisition* ptr = (CTiledImageAcquisition*)(*(int*)pInstance);
 		if (ptr != null)
 		{
-			CTiledImageAcquisition* instance = ptr;
-			Destroy(instance);
-			delete(instance);
+			Destroy(ptr);
+			delete(ptr);
 		}
 		*(int*)pInstance = 0;
 	}
@@ -1833,9 +1808,9 @@ internal unsafe partial class Module1
 
 	internal unsafe static CRGBCorrection* Construct(CRGBCorrection* t, short nRedCorrection, short nGreenCorrection, short nBlueCorrection)
 	{
-		*(short*)t = (short)((int)nRedCorrection);
-		*(short*)((IntPtr)t + 2) = (short)((int)nGreenCorrection);
-		*(short*)((IntPtr)t + 4) = (short)((int)nBlueCorrection);
+		*(short*)t = nRedCorrection;
+		*(short*)((IntPtr)t + 2) = nGreenCorrection;
+		*(short*)((IntPtr)t + 4) = nBlueCorrection;
 		return t;
 	}
 
@@ -2113,7 +2088,7 @@ internal unsafe partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool NotEqual(std.ba* t, std.ba* _Right)
 	{
-		return ((int)(*(int*)t == *(int*)_Right ? 1 : 0) == 0) ? true : false;
+		return *(int*)t != *(int*)_Right;
 	}
 
 	internal unsafe static double* Copy(double* _First, double* _Last, double* _Dest)
@@ -2275,49 +2250,22 @@ internal unsafe partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool IsSafeForManagedCode()
 	{
-		// A reason of 0xFFFFFFFF means the native entry point has not recorded one.
-		int dllMainReasonSet;
-		if (Module1.__native_dllmain_reason == 4294967295u)
-		{
-			dllMainReasonSet = 0;
-		}
-		else
-		{
-			dllMainReasonSet = 1;
-		}
+		// A reason of uint.MaxValue means the native entry point has not recorded one.
 		bool result;
-		if ((byte)dllMainReasonSet == 0)
+		if (Module1.__native_dllmain_reason == uint.MaxValue)
 		{
 			result = true;
 		}
 		else
 		{
-			int vcclritReasonSet;
-			if (Module1.__native_vcclrit_reason == 4294967295u)
-			{
-				vcclritReasonSet = 0;
-			}
-			else
-			{
-				vcclritReasonSet = 1;
-			}
-			if ((byte)vcclritReasonSet != 0)
+			if (Module1.__native_vcclrit_reason != uint.MaxValue)
 			{
 				result = true;
 			}
 			else
 			{
-				int otherReason;
 				// Reasons 0 and 1 count as not needing managed initialization here.
-				if (Module1.__native_dllmain_reason != 1u && Module1.__native_dllmain_reason != 0u)
-				{
-					otherReason = 1;
-				}
-				else
-				{
-					otherReason = 0;
-				}
-				result = ((byte)otherReason != 0);
+				result = Module1.__native_dllmain_reason != 1u && Module1.__native_dllmain_reason != 0u;
 			}
 		}
 		return result;
@@ -2325,32 +2273,25 @@ internal unsafe partial class Module1
 
 	internal unsafe static int DoNothing(void* cookie)
 	{
-		GC.KeepAlive(2147483647);
+		GC.KeepAlive(int.MaxValue);
 		return 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool NeedsInitialization()
 	{
-		int shouldInitialize;
+		bool shouldInitialize;
 		// Initialize when this is the default domain and it has not started yet, or when it is
 		// another domain whose native startup state is still uninitialized.
 		if (IsDefaultDomain() && !Module1.fb)
 		{
-			shouldInitialize = 1;
+			shouldInitialize = true;
 		}
 		else
 		{
-			if (IsOtherDomain() && !Module1.fd && Module1.__native_startup_state == __enative_startup_state.__uninitialized)
-			{
-				shouldInitialize = 1;
-			}
-			else
-			{
-				shouldInitialize = 0;
-			}
+			shouldInitialize = IsOtherDomain() && !Module1.fd && Module1.__native_startup_state == __enative_startup_state.__uninitialized;
 		}
-		return shouldInitialize != 0;
+		return shouldInitialize;
 	}
 
 	internal static void un()
@@ -2560,16 +2501,7 @@ internal unsafe partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsLockSet()
 	{
-		int hasHandle;
-		if (GetLock() == null)
-		{
-			hasHandle = 0;
-		}
-		else
-		{
-			hasHandle = 1;
-		}
-		return hasHandle != 0;
+		return GetLock() != null;
 	}
 
 	[DebuggerStepThrough]
