@@ -8,7 +8,7 @@ using garnet;
 internal unsafe partial class Module1
 {
 	[FixedAddressValueType]
-	internal static bool fb;
+	internal static bool DefaultDomainStarted;
 
 	[FixedAddressValueType]
 	internal static bool fd;
@@ -246,14 +246,14 @@ internal unsafe partial class Module1
 		if (NeedsInitialization())
 		{
 			_initatexit_m();
-			Module1.fb = true;
+			Module1.DefaultDomainStarted = true;
 		}
 	}
 
 	internal unsafe static void InitializeDomain(LanguageSupport* t)
 	{
-		un();
-		uo();
+		ResetInitialized();
+		ResetUninitialized();
 		up();
 		uq();
 		ur();

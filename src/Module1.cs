@@ -2283,7 +2283,7 @@ internal unsafe partial class Module1
 		bool shouldInitialize;
 		// Initialize when this is the default domain and it has not started yet, or when it is
 		// another domain whose native startup state is still uninitialized.
-		if (IsDefaultDomain() && !Module1.fb)
+		if (IsDefaultDomain() && !Module1.DefaultDomainStarted)
 		{
 			shouldInitialize = true;
 		}
@@ -2294,12 +2294,12 @@ internal unsafe partial class Module1
 		return shouldInitialize;
 	}
 
-	internal static void un()
+	internal static void ResetInitialized()
 	{
 		Module1.Initialized = 0;
 	}
 
-	internal static void uo()
+	internal static void ResetUninitialized()
 	{
 		Module1.Uninitialized = 0;
 	}
@@ -2350,7 +2350,7 @@ internal unsafe partial class Module1
 	internal unsafe static int UninitializeDefaultDomain(void* cookie)
 	{
 		_exit_callback();
-		Module1.fb = false;
+		Module1.DefaultDomainStarted = false;
 		if (Module1.fh)
 		{
 			_cexit();

@@ -91,7 +91,7 @@ public unsafe class ModuleTests
 	{
 		uint dllmain = Module1.__native_dllmain_reason;
 		uint vcclrit = Module1.__native_vcclrit_reason;
-		bool fb = Module1.fb, fd = Module1.fd;
+		bool started = Module1.DefaultDomainStarted, fd = Module1.fd;
 		try
 		{
 			Assert.True(Module1.IsSafeForManagedCode());
@@ -105,16 +105,16 @@ public unsafe class ModuleTests
 			Module1.__native_vcclrit_reason = 1u;
 			Assert.True(Module1.IsSafeForManagedCode());
 
-			Module1.fb = Module1.fd = true;
+			Module1.DefaultDomainStarted = Module1.fd = true;
 			Assert.False(Module1.NeedsInitialization());
-			Module1.fb = Module1.fd = false;
+			Module1.DefaultDomainStarted = Module1.fd = false;
 			Assert.True(Module1.NeedsInitialization());
 		}
 		finally
 		{
 			Module1.__native_dllmain_reason = dllmain;
 			Module1.__native_vcclrit_reason = vcclrit;
-			Module1.fb = fb;
+			Module1.DefaultDomainStarted = started;
 			Module1.fd = fd;
 		}
 	}
