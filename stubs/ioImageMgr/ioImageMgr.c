@@ -105,9 +105,9 @@ static void *build(void *s, const void *src, uint32_t unit)
 }
 
 /*
- * wf is declared three times under this one name; the plug-in calls the copy form wf(g*, g*), tests
- * and the example the form from UTF-16 text wf(g*, char*). A source that starts with the tag word is
- * a string object, anything else is text.
+ * wf is declared three times under this one name; the plug-in calls the copy form
+ * wf(wstring*, wstring*), tests and the example the form from UTF-16 text wf(wstring*, char*). A source
+ * that starts with the tag word is a string object, anything else is text.
  */
 void *wf(void *s, const void *src)
 {
