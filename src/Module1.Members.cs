@@ -104,7 +104,7 @@ internal unsafe partial class Module1
 		return GetHeadRecord(head).PixelSize;
 	}
 
-	internal static void DoublesTooLong()
+	internal static void VectorTooLong()
 	{
 		throw new OverflowException("vector<T> too long");
 	}
@@ -116,7 +116,7 @@ internal unsafe partial class Module1
 
 	internal static void AESpeedsTooLong()
 	{
-		DoublesTooLong();
+		VectorTooLong();
 	}
 
 	internal unsafe static CGACAMAESpeed* Allocate(std.allocator<CGACAMAESpeed>* t, uint _Count)
@@ -126,7 +126,7 @@ internal unsafe partial class Module1
 
 	internal static void ExpAdjustsTooLong()
 	{
-		DoublesTooLong();
+		VectorTooLong();
 	}
 
 	internal unsafe static EGACAMExpAdjust* Allocate(std.allocator<EGACAMExpAdjust>* t, uint _Count)
@@ -136,7 +136,7 @@ internal unsafe partial class Module1
 
 	internal static void PositionsTooLong()
 	{
-		DoublesTooLong();
+		VectorTooLong();
 	}
 
 	internal unsafe static CPosition* Allocate(std.allocator<CPosition>* t, uint _Count)
@@ -146,7 +146,7 @@ internal unsafe partial class Module1
 
 	internal static void ChannelsTooLong()
 	{
-		DoublesTooLong();
+		VectorTooLong();
 	}
 
 	internal unsafe static CColorChannel* Allocate(std.allocator<CColorChannel>* t, uint _Count)
@@ -156,7 +156,7 @@ internal unsafe partial class Module1
 
 	internal static void AEModesTooLong()
 	{
-		DoublesTooLong();
+		VectorTooLong();
 	}
 
 	internal unsafe static EGACAMAEMode* Allocate(std.allocator<EGACAMAEMode>* t, uint _Count)

@@ -982,7 +982,7 @@ internal unsafe partial class Module1
 
 	/// <summary>
 	/// A capacity of 0 allocates nothing and returns false. Above 536870911 the byte size would
-	/// overflow 32 bits (the limit times 8 is about 4 GiB), so DoublesTooLong is called first.
+	/// overflow 32 bits (the limit times 8 is about 4 GiB), so VectorTooLong is called first.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool Reserve(std.vector<double>* t, uint _Capacity)
@@ -999,7 +999,7 @@ internal unsafe partial class Module1
 		{
 			if (_Capacity > 536870911u)
 			{
-				DoublesTooLong();
+				VectorTooLong();
 			}
 			double* ptr = Allocate((std.allocator<double>*)t, _Capacity);
 			*(int*)((IntPtr)t + 4) = (int)ptr;
